@@ -1,0 +1,35 @@
+using System;
+
+using Lorsafen.Saf.Attributes;
+using Lorsafen.Saf.Engine;
+using Lorsafen.SharePoint.Wss.Entities;
+
+namespace Lorsafen.Saf.Actions.Wss.Entities
+{
+    /// <summary>
+    /// Entity for CreateUser. It adds the site admin flag to the inherited user fields.
+    /// </summary>
+    [Serializable]
+    public class UserInfo : WSSEntityBase
+    {
+        #region Private Members
+
+        private bool? m_bMakeAdmin;
+
+        #endregion
+
+        #region Public Properties
+
+        /// <summary>
+        /// Null is turned into false in CreateUser.IsValid, which means an existing admin loses
+        /// admin rights.
+        /// </summary>
+        [SafProperty(InputHint = InputHint.CheckBox, Title = "Make Admin?", Summary = "This is a Nullable Bool. If true, the new (or existing) user are made administrator on this web (site).", ReleaseStatus = ReleaseStatus.Tested)]
+        public bool? MakeAdmin
+        {
+            get { return m_bMakeAdmin; }
+            set { m_bMakeAdmin = value; }
+        }
+        #endregion
+    }
+}
