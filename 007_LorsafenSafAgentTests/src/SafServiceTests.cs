@@ -25,10 +25,10 @@ namespace Lorsafen.Saf.Agent.Tests
 
         #region Test initialisation
 
-        private Entity.FileInfo fileInfo;
+        private static Entity.FileInfo fileInfo;
 
         [ClassInitialize()]
-        public void BeforeAllTests(TestContext testContext)
+        public static void BeforeAllTests(TestContext testContext)
         {
              
             fileInfo = new Entity.FileInfo();
@@ -62,7 +62,7 @@ namespace Lorsafen.Saf.Agent.Tests
             Saf saf = new Saf();
             
             // Every test expects an agent listening on localhost port 3322.
-            saf.RunMacro(@"http://localhost:3322", Engine.ProcessMode.ActionTree, macroXml);
+            saf.RunMacro(@"http://localhost:3322", Engine.ProcessMode.Do, macroXml);
           
             // check we can deploy a custom action 
             Assert.IsTrue(File.Exists(fileInfo.FilePath));
@@ -70,6 +70,7 @@ namespace Lorsafen.Saf.Agent.Tests
         } 
 
         [TestMethod()]
+        [Ignore("Needs the CreateWeb action and its feature macro, which come with the SharePoint actions.")]
         public void TestSimpleRun()
         {
             
@@ -79,7 +80,7 @@ namespace Lorsafen.Saf.Agent.Tests
 
             doc.Load(FeaturesUrl + @"WSS.Web.CreateWeb\Macro.xml");
             
-            saf.RunMacro(@"http://localhost:3322", Engine.ProcessMode.ActionTree, doc.OuterXml);
+            saf.RunMacro(@"http://localhost:3322", Engine.ProcessMode.Do, doc.OuterXml);
    
            
         }
@@ -94,7 +95,8 @@ namespace Lorsafen.Saf.Agent.Tests
             {
                 // An empty objects element defines no macro object, so the agent is expected to
                 // fail with a message naming the missing object.
-                saf.RunMacro(@"http://localhost:3322", Engine.ProcessMode.ActionTree, @"<objects/>");
+                saf.RunMacro(@"http://localhost:3322", Engine.ProcessMode.Do, @"<objects/>");
+                Assert.Fail("A macro without MacroToProcess must fail.");
             }
             catch (Exception ex)
             {

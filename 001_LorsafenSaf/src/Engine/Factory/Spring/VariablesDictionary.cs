@@ -19,15 +19,15 @@ namespace Lorsafen.Saf.Engine.Factory.Spring
     public class VariablesDictionary : Dictionary<string, object>
     {
         /// <summary>
-        /// Each value is flattened with ToString, so non-string values lose their type here, and a
-        /// null value throws.
+        /// Each value is flattened with ToString, so non-string values lose their type here; a
+        /// null value (a publisher whose action has not set it yet) stays null.
         /// </summary>
         public NameValueCollection Convert()
         {
             NameValueCollection result = new NameValueCollection();
 
             foreach (string key in this.Keys)
-                result.Add(key, this[key].ToString());
+                result.Add(key, this[key] == null ? null : this[key].ToString());
 
             return result;
         }

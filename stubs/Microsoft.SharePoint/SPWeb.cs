@@ -1,0 +1,78 @@
+// Stand-in for Microsoft.SharePoint.SPWeb (stubs/): one in-memory object per web, shared by every
+// site that opens it, so Dispose releases nothing.
+using System;
+using System.Collections.Generic;
+
+namespace Microsoft.SharePoint
+{
+    public partial class SPWeb : IDisposable
+    {
+        private readonly Guid id = Guid.NewGuid();
+        private readonly string url;
+        private readonly SPWeb parentWeb;
+        private readonly SPWeb rootWeb;
+        internal readonly List<SPWeb> Children = new List<SPWeb>();
+
+        private SPWeb(string url, SPWeb parentWeb)
+        {
+            this.url = url.TrimEnd('/');
+            this.parentWeb = parentWeb;
+            this.rootWeb = parentWeb == null ? this : parentWeb.rootWeb;
+        }
+
+        internal static SPWeb CreateRoot(string url)
+        {
+            return new SPWeb(url, null);
+        }
+
+        internal SPWeb AddChild(string name)
+        {
+            SPWeb web = new SPWeb(url + "/" + name, this);
+            Children.Add(web);
+            return web;
+        }
+
+        internal SPWeb FindChild(string name)
+        {
+            return Children.Find(w => w.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public Guid ID
+        {
+            get { return id; }
+        }
+
+        public string Url
+        {
+            get { return url; }
+        }
+
+        public string Name
+        {
+            get { return parentWeb == null ? string.Empty : url.Substring(url.LastIndexOf('/') + 1); }
+        }
+
+        public string ServerRelativeUrl
+        {
+            get
+            {
+                string path = new Uri(url).AbsolutePath;
+                return path.Length > 1 ? path.TrimEnd('/') : "/";
+            }
+        }
+
+        public SPWeb ParentWeb
+        {
+            get { return parentWeb; }
+        }
+
+        public SPSite Site
+        {
+            get { return new SPSite(rootWeb); }
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
