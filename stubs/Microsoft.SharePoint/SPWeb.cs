@@ -12,6 +12,7 @@ namespace Microsoft.SharePoint
         private readonly SPWeb parentWeb;
         private readonly SPWeb rootWeb;
         internal readonly List<SPWeb> Children = new List<SPWeb>();
+        private readonly System.Collections.Hashtable allProperties = new System.Collections.Hashtable();
 
         private SPWeb(string url, SPWeb parentWeb)
         {
@@ -69,6 +70,21 @@ namespace Microsoft.SharePoint
         public SPSite Site
         {
             get { return new SPSite(rootWeb); }
+        }
+
+        /// <summary>
+        /// The web's property bag.
+        /// </summary>
+        public System.Collections.Hashtable AllProperties
+        {
+            get { return allProperties; }
+        }
+
+        /// <summary>
+        /// Saves the web's changes; the in-memory web holds them already.
+        /// </summary>
+        public void Update()
+        {
         }
 
         public void Dispose()

@@ -22,7 +22,14 @@ namespace Lorsafen.Saf.Attributes
         ObjectCollection,
         FileUrl,
         Number,
-        NullableBoolean
+        NullableBoolean,
+        DropDownList,
+        FileSelector,
+        FolderSelector,
+        ListSelection,
+        SelectListField,
+        SourceFieldName,
+        WebPartPageScope
     }
 
 
@@ -30,6 +37,12 @@ namespace Lorsafen.Saf.Attributes
     {
         Development,
         Beta,
-        Stable
+        Stable,
+        Alpha,
+        Experimental,
+        Released,
+        Tested,
+        Testing,
+        Untested
     }
 }

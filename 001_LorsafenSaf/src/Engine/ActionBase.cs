@@ -65,12 +65,12 @@ namespace Lorsafen.Saf.Engine
 
         public EntityBase[] EntityList { get; set; }
 
-        public IProgressReport Do(SafContext context)
+        public virtual IProgressReport Do(SafContext context)
         {
             return Run(context, ProcessMode.Do, DisableDo || !DoCondition, StopOnDoException);
         }
 
-        public IProgressReport Undo(SafContext context)
+        public virtual IProgressReport Undo(SafContext context)
         {
             return Run(context, ProcessMode.Undo, DisableUndo || !UndoCondition, StopOnUndoException);
         }

@@ -16,5 +16,15 @@ namespace Lorsafen.Saf.Engine
     [Serializable]
     public class WSSEntityBase : EntityBase
     {
+        private string siteUrl;
+
+        /// <summary>
+        /// URL of the web an entity names for actions that open a web of their own.
+        /// </summary>
+        public string SiteUrl
+        {
+            get { return siteUrl; }
+            set { siteUrl = value; }
+        }
     }
 }

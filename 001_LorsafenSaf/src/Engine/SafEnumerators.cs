@@ -39,7 +39,15 @@ namespace Lorsafen.Saf.Engine
         NotSet = 0,
         Success = 1,
         Warning = 10,
+        /// <summary>
+        /// The object to work on is already gone.
+        /// </summary>
+        NoLongerAvailable = 20,
         Skip = 25,
+        /// <summary>
+        /// The operation was not carried out, so what it would change stays as it was.
+        /// </summary>
+        OperationReverted = 27,
         Invalid = 30,
         Error = 50,
         Stop = 100

@@ -49,7 +49,7 @@ namespace Lorsafen.Saf.Actions.Wss.Column
             
             if (!result)
             {
-                processStatus = ProcessStatus.Fatal;
+                processStatus = ProcessStatus.Error;
             }
             
             Trace.TraceMethodEnd("DoAction");
@@ -102,7 +102,7 @@ namespace Lorsafen.Saf.Actions.Wss.Column
 
             if (!result)
             {
-                processStatus = ProcessStatus.Fatal;
+                processStatus = ProcessStatus.Error;
             }
 
             Trace.TraceMethodEnd("UndoAction");

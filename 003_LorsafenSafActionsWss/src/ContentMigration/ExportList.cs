@@ -19,7 +19,7 @@ namespace Lorsafen.Saf.Actions.Wss.ContentMigration
 	/// </summary>
 	[SafClass(
 		Title="Exports a List to a CMP.",
-		ReleaseStatus=ReleaseStatus.Release,
+		ReleaseStatus=ReleaseStatus.Released,
 		DisableDocumentation=false,
 		ContactAuthorEmail="support@vendor.example",
         Summary = "Exports a SharePoint List to a Content Migration Package (CMP) based on the containing web and list name.",

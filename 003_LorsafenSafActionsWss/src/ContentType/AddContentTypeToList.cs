@@ -35,7 +35,7 @@ namespace Lorsafen.Saf.Actions.Wss.ContentType
                 if (!IsContentTypeAvailable(entity, TargetWeb))
                 {
                     Trace.TraceVerbose("Content is NOT availalble for the web - Not added");
-                    return ProcessStatus.Skipped;
+                    return ProcessStatus.Skip;
                 }
             }
             // The action also skips when the list has content types disabled and the entity does
@@ -43,7 +43,7 @@ namespace Lorsafen.Saf.Actions.Wss.ContentType
             if (!SPContentTypeHelper.AreContentTypesEnabled(TargetWeb, entity.ListName) && !entity.EnableContentTypesOnList.GetValueOrDefault())
             {
                 Trace.TraceVerbose("Content Types are NOT enabled on the List ('{0}') and 'EnableContentTypesOnList' is set 'False'.", entity.ListName);
-                return ProcessStatus.Skipped;
+                return ProcessStatus.Skip;
             }
 
             Trace.TraceVerbose("Adding this Content Type {0} to this list {1}", entity.ContentTypeName, entity.ListName);

@@ -20,7 +20,7 @@ namespace Lorsafen.Saf.Actions.Wss.ContentType
     /// Ensures the content types defined in a CAML elements file exist in the target web.
     /// </summary>
     [SafClass(
-        Title = "Ensure Content Type", ReleaseStatus = ReleaseStatus.Release,
+        Title = "Ensure Content Type", ReleaseStatus = ReleaseStatus.Released,
         DisableDocumentation = false,
         ContactAuthorEmail = "support@vendor.example",
         Summary = "Summarise the Action so much that the Administrator can easily understand what it's actually doing. You may also want to supply a link to any Urls that are relevant, or also any other actions.",
@@ -81,7 +81,7 @@ namespace Lorsafen.Saf.Actions.Wss.ContentType
             if (returnStatus)
                 returnValue = ProcessStatus.Success;
             else
-                returnValue = ProcessStatus.Failed;
+                returnValue = ProcessStatus.Error;
 
             TargetWeb.Update();
 
@@ -162,7 +162,7 @@ namespace Lorsafen.Saf.Actions.Wss.ContentType
             List<SPContentTypeId> camlContentTypeIds = GetContentTypesFromCamlDocument(entity);
             // A file with no content types counts as a failed Undo, while Do just skips saving.
             if (camlContentTypeIds == null)
-                return ProcessStatus.Failed;
+                return ProcessStatus.Error;
 
             foreach (SPContentTypeId aCamlContentTypeId in camlContentTypeIds)
             {
@@ -179,7 +179,7 @@ namespace Lorsafen.Saf.Actions.Wss.ContentType
                         if (string.IsNullOrEmpty(oldCamlContentType))
                         {
                             TraceHelper.TraceWarning(TraceSwitch, "EnsureContentType", "This Content Type '{0}' exists in the CAML file '{1}' but no old CAML can be found.", aCamlContentTypeId.ToString(), entity.FilePath);
-                            returnValue = ProcessStatus.Failed;
+                            returnValue = ProcessStatus.Error;
 
                             continue;
                         }

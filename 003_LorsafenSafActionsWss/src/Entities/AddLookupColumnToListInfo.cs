@@ -47,7 +47,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
             Summary = @"A string specifying the Source List containing the source column.",
             Title = "Source List Url",
             Required = true,
-            InputHint = InputHint.SelectList,
+            InputHint = InputHint.DropDownList,
             Example = "http://localhost/lists/AllContries"
         )]
         public string SourceListUrl
@@ -98,7 +98,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
              Summary = @"A string specifying the Target List containing the target column.",
              Title = "Source List Url",
              Required = true,
-             InputHint = InputHint.SelectList,
+             InputHint = InputHint.DropDownList,
              Example = "http://localhost/lists/CustomersCountry"
         )]
         public string TargetListUrl

@@ -36,7 +36,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         [SafProperty(Summary = "Specifies the name of the site field (column) to add to the List.",
             Example = "CustomerName",
             Title="Field Name",
-            InputHint=InputHint.Text,
+            InputHint=InputHint.SingleText,
             Required=true)]
         public string FieldName
         {
@@ -47,7 +47,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         [SafProperty(Summary = "Specifies the name of the List to add the column to.",
             Example = "TestList",
             Title = "List Name",
-            InputHint = InputHint.Text,
+            InputHint = InputHint.SingleText,
             Required = true)]
         public string ListName
         {

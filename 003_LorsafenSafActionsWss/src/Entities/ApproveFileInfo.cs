@@ -43,7 +43,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         /// <summary>
         /// The same comment is applied to every file in FileUrls.
         /// </summary>
-        [SafProperty(InputHint = InputHint.MultiLineBox, Summary = "String. A string specifying the comments to apply to the approved file(s).", Title = "Approve Comments", Example="Approved by a SAF Action.")]
+        [SafProperty(InputHint = InputHint.TextArea, Summary = "String. A string specifying the comments to apply to the approved file(s).", Title = "Approve Comments", Example="Approved by a SAF Action.")]
         public string ApproveComments
         {
             get { return approveComments; }

@@ -14,7 +14,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
 	/// A set of CAML elements to expand.
 	/// </summary>
     [Serializable]
-    [SafClass(Title = "Elements Info", ReleaseStatus = ReleaseStatus.Prerelease, Summary = "Defines the parameters to spoecify a file containing CAML XML.")]
+    [SafClass(Title = "Elements Info", ReleaseStatus = ReleaseStatus.Beta, Summary = "Defines the parameters to spoecify a file containing CAML XML.")]
 	public class ElementsInfo : WSSEntityBase
 	{
         private string filePath;
@@ -36,7 +36,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         /// <remarks>
         /// Currently only <![CDATA[<ContentTypes>]]> or <![CDATA[<Field>]]>elements are supported. 
         /// </remarks>
-        [SafProperty(InputHint=InputHint.LocalFile, Summary="The local file Path containing the CAML compliant Xml File.",
+        [SafProperty(InputHint=InputHint.FileSelector, Summary="The local file Path containing the CAML compliant Xml File.",
              Required=true, Title="File Path",  Example=@"C:\Program Files\Common Files\microsoft shared\Web Server Extensions\12\TEMPLATE\FEATURES\YourFeature\Elements.xml",
              Remarks="Currently only <![CDATA[<ContentTypes>]]> or <![CDATA[<Field>]]>elements are supported. ")]
         public string FilePath
@@ -50,7 +50,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         /// <summary>
         /// Specifies whether to removed the columns on the child Content types if the child contains a resident version.
         /// </summary>
-        [SafProperty(InputHint=InputHint.Default, Summary="Gets or sets a value specifying whether to remove the Columns from the Child content Types if they are resident.", Example="false", 
+        [SafProperty(InputHint=InputHint.Input, Summary="Gets or sets a value specifying whether to remove the Columns from the Child content Types if they are resident.", Example="false", 
         Remarks=" <p>If this entity is used within the 'EnsureContentType' Action  then specifying 'True' will remove the fields in the child content types. (This may result in loss of data).</p>", 
             Required=false, Title="Remove In Child")]
 		[XmlElement(IsNullable=true)]
@@ -90,7 +90,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         /// Pushes ContentType changes down to the child ContentTypes. Should ordinarily match the DeployWithServerDefault element in well formed  <![CDATA[<ContentType>]]>  elements.
         /// </summary>
 		[XmlElement(IsNullable=true)]
-        [SafProperty(InputHint=InputHint.Default, Summary="Gets or sets a value specifying whether to Push the changes down to the underlying child Content Types or child Colummns.", Example="false", Remarks=" <p>If this entity is used within the 'EnsureContentType' Action  then specifying 'True' will " +
+        [SafProperty(InputHint=InputHint.Input, Summary="Gets or sets a value specifying whether to Push the changes down to the underlying child Content Types or child Colummns.", Example="false", Remarks=" <p>If this entity is used within the 'EnsureContentType' Action  then specifying 'True' will " +
             "cause any changes to the content type or its Field Refs, XmlDocuments or Folders will be propogated to the Child Content Type (usually associated with a list).</p>", Required=false, Title="Remove In Child")]
         public Nullable<bool> PushChangesToList
         {

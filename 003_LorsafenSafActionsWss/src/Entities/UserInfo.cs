@@ -24,7 +24,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         /// Null is turned into false in CreateUser.IsValid, which means an existing admin loses
         /// admin rights.
         /// </summary>
-        [SafProperty(InputHint = InputHint.CheckBox, Title = "Make Admin?", Summary = "This is a Nullable Bool. If true, the new (or existing) user are made administrator on this web (site).", ReleaseStatus = ReleaseStatus.Tested)]
+        [SafProperty(InputHint = InputHint.Boolean, Title = "Make Admin?", Summary = "This is a Nullable Bool. If true, the new (or existing) user are made administrator on this web (site).", ReleaseStatus = ReleaseStatus.Tested)]
         public bool? MakeAdmin
         {
             get { return m_bMakeAdmin; }

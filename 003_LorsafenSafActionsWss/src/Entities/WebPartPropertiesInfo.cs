@@ -110,7 +110,7 @@ using Lorsafen.Utils;
 						                </value>
 					                </item>
 				                </Dictionary>",
-		Required = true, InputHint = InputHint.MultiLineText)]
+		Required = true, InputHint = InputHint.TextArea)]
 		public SerializableObjectDictionary<string> Properties
 		{
 			// Keys are strings; each value keeps its own type, as the int and list entries in the

@@ -128,7 +128,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
 			if (fileAddedOrDeleted)
 				return ProcessStatus.Success;
 			else
-				return ProcessStatus.Failed;
+				return ProcessStatus.Error;
 
 		}
 		#endregion

@@ -27,7 +27,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
             ValidationHelper.VerifyObjectArgument(TargetWeb, "TargetWeb");
             ValidationHelper.VerifyObjectArgument(entity, "entity");
             #endregion
-            ProcessStatus result = RunApproveFiles(entity, TargetWeb, ProcessMode.DoAction);
+            ProcessStatus result = RunApproveFiles(entity, TargetWeb, ProcessMode.Do);
             Trace.TraceMethodEnd("DoAction");
             return result;
         }
@@ -51,7 +51,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
         {
             Trace.TraceMethodStart("RunApproveFiles");
 
-            if (mode == ProcessMode.DoAction)
+            if (mode == ProcessMode.Do)
             {
                 SPFileHelper.ApproveFiles(TargetWeb, entity.FileUrls, entity.ApproveComments);
             }

@@ -81,7 +81,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
             }
 
             Trace.TraceMethodEnd("RunCheckInFile");
-            return ProcessStatus.SUCCESS;
+            return ProcessStatus.Success;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
             ValidationHelper.VerifyObjectArgument(entity, "entity");
             // Both DoAction and UndoAction perform the same read, so undo repopulates FileNames
             // and FileUrls instead of reversing anything.
-            ProcessStatus status = RunGetFiles(entity, context.Web,ProcessMode.Process);
+            ProcessStatus status = RunGetFiles(entity, context.Web,ProcessMode.Do);
             this.Trace.TraceMethodEnd("DoAction");
 
             return status;

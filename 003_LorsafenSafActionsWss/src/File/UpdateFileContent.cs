@@ -37,7 +37,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
             ValidationHelper.VerifyObjectArgument(entity, "entity");
 
             // The same helper handles both directions; the mode selects update or revert.
-            ProcessStatus status = this.UpdateSPFileContent(entity, context.Web, ProcessMode.Process);
+            ProcessStatus status = this.UpdateSPFileContent(entity, context.Web, ProcessMode.Do);
 
             this.Trace.TraceMethodEnd("DoAction");
 
@@ -92,7 +92,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
             bool status = false;
 
             // A mode other than Process or Undo leaves status false, which returns Fatal.
-            if (mode == ProcessMode.Process)
+            if (mode == ProcessMode.Do)
             {
                 status = SPFileHelper.UpdateFileContent(this.TargetWeb,entity.FileUrls, entity.DiskFilePath);
             }
@@ -110,7 +110,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
             }
             else
             {
-                return ProcessStatus.Fatal;
+                return ProcessStatus.Error;
             }
         }
 

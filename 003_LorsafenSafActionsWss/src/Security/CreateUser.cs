@@ -43,7 +43,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
         protected override ProcessStatus DoAction(SafContext context, UserInfo entity)
         {
             ProcessUser(entity, ProcessMode.Do, context);
-            return ProcessStatus.SUCCESS;
+            return ProcessStatus.Success;
         }
 
         /// <summary>
@@ -240,7 +240,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
             // Cleanup
             DeleteProperty(TargetWeb, GetUniqueKey(entity)); 
             
-            return ProcessStatus.SUCCESS;
+            return ProcessStatus.Success;
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Lorsafen.Saf.Actions.Wss.WebApplication
                 webApp.Update();
             }
 
-            return ProcessStatus.SUCCESS;
+            return ProcessStatus.Success;
         }
 
         protected override ProcessStatus DoAction(SafContext context, ExtendedWebApplicationInfo entity)
@@ -62,7 +62,7 @@ namespace Lorsafen.Saf.Actions.Wss.WebApplication
                 entity.AllowAnonymous.Value, entity.UseNTLM.Value, entity.UseSSL.Value, entity.SPUrlZone);
 
             Trace.TraceMethodEnd("DoAction");
-            return ProcessStatus.SUCCESS;
+            return ProcessStatus.Success;
         }
 
         /// <summary>
