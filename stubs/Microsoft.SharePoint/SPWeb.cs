@@ -21,10 +21,20 @@ namespace Microsoft.SharePoint
             this.rootWeb = parentWeb == null ? this : parentWeb.rootWeb;
         }
 
+        /// <summary>
+        /// A new site collection's root web is made from the team site template.
+        /// </summary>
         internal static SPWeb CreateRoot(string url)
         {
-            return new SPWeb(url, null);
+            SPWeb web = new SPWeb(url, null);
+            web.ApplyTemplate("STS#0");
+            return web;
         }
+
+        /// <summary>
+        /// Gives a new web what its template holds (the lists of a team site, for example).
+        /// </summary>
+        partial void ApplyTemplate(string webTemplate);
 
         internal SPWeb AddChild(string name)
         {
