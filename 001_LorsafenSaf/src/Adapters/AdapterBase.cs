@@ -44,6 +44,8 @@ namespace Lorsafen.Saf.Adapters
 
             using (SafContext ctx = new SafContext(TargetUrl))
             {
+                // The web's URL fills ${CurrentWeb.Url} in any macro; adapters add their own.
+                ctx.ActionProperties["CurrentWeb.Url"] = ctx.Web.Url;
                 AddProperties(ctx);
                 IMacro macro = GetMacro(ctx);
                 return Mode == ProcessMode.Undo ? macro.Undo(ctx) : macro.Do(ctx);
