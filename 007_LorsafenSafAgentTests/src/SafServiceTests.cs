@@ -70,7 +70,6 @@ namespace Lorsafen.Saf.Agent.Tests
         } 
 
         [TestMethod()]
-        [Ignore("Needs the CreateWeb action and its feature macro, which come with the SharePoint actions.")]
         public void TestSimpleRun()
         {
             

@@ -62,6 +62,11 @@ namespace Lorsafen.Saf.Attributes
 			set { renderAsExpression = value; }
 		}
 
+		/// <summary>
+		/// How far the property is tested, like SafClassAttribute.ReleaseStatus for a class.
+		/// </summary>
+		public ReleaseStatus ReleaseStatus { get; set; }
+
 		public bool Required
 		{
 			get { return required; }

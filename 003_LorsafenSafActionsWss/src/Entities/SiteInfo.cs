@@ -4,7 +4,6 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
     using Lorsafen.Saf;
     using Lorsafen.Saf.Attributes;
     using Lorsafen.Saf.Engine;
-    using Lorsafen.Saf.ErrorHandling;
 
     /// <summary>
     /// A plain property bag. No setter validates, so null or empty strings and a zero locale pass

@@ -4,7 +4,6 @@ using System.Security.Permissions;
 using System.Xml.Serialization;
 
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Administration;
 
 using Lorsafen.Saf.Attributes;
 using Lorsafen.Saf.Engine;

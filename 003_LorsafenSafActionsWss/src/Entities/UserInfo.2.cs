@@ -4,35 +4,17 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
     using Lorsafen.Saf;
     using Lorsafen.Saf.Attributes;
     using Lorsafen.Saf.Engine;
-    using Lorsafen.Saf.ErrorHandling;
 
     /// <summary>
     /// Binary serialization records private field names, so renaming a field breaks reading
     /// instances stored earlier. Setters store any value, null included, without checks.
     /// </summary>
-    [Serializable]
     [SafClass(Title = "TO DO",
         Summary = "TODO",
         ReleaseStatus = ReleaseStatus.Experimental)]
-    public class UserInfo : WSSEntityBase
+    public partial class UserInfo : WSSEntityBase
     {
 
-        /// <summary>
-        /// Nullable, so a value never set stays null and can be told apart from an explicit false.
-        /// </summary>
-        System.Nullable<bool> makeAdmin;
-
-        public System.Nullable<bool> MakeAdmin
-        {
-            get
-            {
-                return makeAdmin;
-            }
-            set
-            {
-                makeAdmin = value;
-            }
-        }
         string loginName;
 
         public string LoginName

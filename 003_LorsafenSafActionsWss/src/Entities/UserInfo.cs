@@ -2,7 +2,6 @@ using System;
 
 using Lorsafen.Saf.Attributes;
 using Lorsafen.Saf.Engine;
-using Lorsafen.SharePoint.Wss.Entities;
 
 namespace Lorsafen.Saf.Actions.Wss.Entities
 {
@@ -10,7 +9,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
     /// Entity for CreateUser. It adds the site admin flag to the inherited user fields.
     /// </summary>
     [Serializable]
-    public class UserInfo : WSSEntityBase
+    public partial class UserInfo : WSSEntityBase
     {
         #region Private Members
 

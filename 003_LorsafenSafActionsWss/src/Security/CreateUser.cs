@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Utilities;
 
 using Lorsafen.Saf.Attributes;
 using Lorsafen.Saf.Engine;
 using Lorsafen.Saf.Tracing;
-using Lorsafen.Saf.Contracts;
 
-using Lorsafen.SharePoint.Wss.Security;
 using Lorsafen.Saf.Actions.Wss.Entities;
 using Lorsafen.Utils;
 
@@ -122,7 +119,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
 
             // The key comes from GetUniqueKey(entity). UndoAction reads the old state back with
             // the same key.
-            context.ActionProperties.Add(GetUniqueKey(entity), oldUser);
+            SaveProperty(TargetWeb, GetUniqueKey(entity), oldUser);
 
             TraceHelper.TraceMethodEnd(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "SaveOldUser");
         }
@@ -222,7 +219,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
         protected override ProcessStatus UndoAction(SafContext context, UserInfo entity)
         {
             // Get the old stuff :)
-            var oldEntity = context.ActionProperties.Get<UserInfo>(GetUniqueKey(entity));
+            var oldEntity = GetProperty<UserInfo>(TargetWeb, GetUniqueKey(entity));
             // No saved state means Do created this user, so Undo deletes it. Otherwise the saved
             // fields and admin flag are reapplied.
             if (oldEntity == null)

@@ -72,7 +72,7 @@ namespace Lorsafen.Saf.Actions.Wss.Web
             ValidationHelper.VerifyObjectArgument(TargetWeb, "TargetWeb");
 
             //Check for the existence of the web; if it exists and overwrite is set, remove it.
-            bool exists = SPWebHelper.WebExists(TargetWeb.Site, entity.Url);
+            bool exists = SPWebHelper.WebExists(TargetWeb, entity.Url);
 
             // Overwrite.Value throws if Overwrite is null. DoAction relies on IsValid having
             // already filled in the default.
