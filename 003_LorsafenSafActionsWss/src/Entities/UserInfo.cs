@@ -6,7 +6,7 @@ using Lorsafen.Saf.Engine;
 namespace Lorsafen.Saf.Actions.Wss.Entities
 {
     /// <summary>
-    /// Entity for CreateUser. It adds the site admin flag to the inherited user fields.
+    /// Entity for CreateUser: the site admin flag; UserInfo.2.cs holds the user's fields.
     /// </summary>
     [Serializable]
     public partial class UserInfo : WSSEntityBase
