@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Xml;
 using Lorsafen.SharePoint.Wss.Utilities;
+using Lorsafen.Utils;
 
 namespace Lorsafen.SharePoint.Wss
 {
@@ -14,6 +15,17 @@ namespace Lorsafen.SharePoint.Wss
         public static TraceSwitch TraceSwitch
         {
             get { return traceSwitch; }
+        }
+
+        /// <summary>
+        /// Checks a value for a property bag and returns it XML-serialised, as the bags hold it.
+        /// </summary>
+        protected static string ToPropertyValue<T>(string name, T propertyValue)
+        {
+            ValidationHelper.VerifyStringArgument(name, "name");
+            ValidationHelper.VerifyObjectArgument(propertyValue, "propertyValue");
+            ValidationHelper.VerifySerializableArgument(propertyValue, "propertyValue");
+            return SerialisationHelper.Serialize<T>(propertyValue);
         }
 
         protected static class Utils

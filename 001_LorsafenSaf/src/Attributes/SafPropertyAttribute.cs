@@ -12,6 +12,7 @@ namespace Lorsafen.Saf.Attributes
 		private InputHint inputHint;
 		private string readMore;
 		private bool readOnly;
+		private ReleaseStatus releaseStatus;
 		private string remarks;
 		private bool renderAsExpression;
 		private bool required;
@@ -48,6 +49,12 @@ namespace Lorsafen.Saf.Attributes
 		{
 			get { return readMore; }
 			set { readMore = value; }
+		}
+
+		public ReleaseStatus ReleaseStatus
+		{
+			get { return releaseStatus; }
+			set { releaseStatus = value; }
 		}
 
 		public string Remarks

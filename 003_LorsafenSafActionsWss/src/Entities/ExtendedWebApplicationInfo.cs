@@ -8,15 +8,14 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
     /// Entity for ExtendWebApplication. It adds the target web application's URL, a load-balanced
     /// URL and a zone name to the settings inherited from WebApplicationInfo.
     /// </summary>
-    [global::Lorsafen.Saf.Attributes.SafClass(Summary = "Defines the various parameters required to extend (i.e. into another zone and/or load balancing URL) an existing SharePoint Web Application.", Title = "Extended Web Application Info", ContactAuthorEmail="support@vendor.example")]
+    [global::Lorsafen.Saf.Attributes.SafClass(Summary = "Defines the various parameters required to extend (i.e. into another zone and/or load balancing URL) an existing SharePoint Web Application.", Title = "Extended Web Application Info", ContactAuthorEmail="support@vendor.example", ReleaseStatus = global::Lorsafen.Saf.Attributes.ReleaseStatus.Testing)]
     [Serializable]
-    public class ExtendedWebApplicationInfo : WebApplicationInfo
+    public partial class ExtendedWebApplicationInfo : WebApplicationInfo
     {
 
         #region Private Members
 
         private string m_LoadBalancedUrl;
-        private string m_WebAppUrl;
         private string m_szUrlZone;
 
         #endregion
@@ -34,13 +33,6 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
             set { m_LoadBalancedUrl = value; }
         }
 
-        [global::Lorsafen.Saf.Attributes.SafProperty(Summary = "System.String. The full url to the web application", Example = @"http://web-server/sites/mysite", Title = "Web Application Url", ReleaseStatus = global::Lorsafen.Saf.Attributes.ReleaseStatus.Untested)]
-        public string WebAppUrl
-        {
-            get { return m_WebAppUrl; }
-            set { m_WebAppUrl = value; }
-        }
-
         #endregion
 
         /// <summary>
@@ -55,7 +47,8 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
 
         /// <summary>
         /// Converts the UrlZone text into an SPUrlZone. Only a null name becomes Default. Any other
-        /// string, including an empty one, goes to SPWebApplicationHelper.GetUrlZone.
+        /// string, including an empty one, goes to SPWebApplicationHelper.GetUrlZone, which reads an
+        /// empty one as Default too.
         /// </summary>
         public SPUrlZone SPUrlZone
         {

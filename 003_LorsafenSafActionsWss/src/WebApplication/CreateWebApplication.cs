@@ -9,7 +9,6 @@ namespace Lorsafen.Saf.Actions.Wss.WebApplication
 	using Attributes;
 	using Lorsafen.SharePoint.Wss.WebApplications;
 	using Microsoft.SharePoint.Administration;
-	using Support;
 
     /// <summary>
     /// This Action provides the capability of creating an Extended Web Application. 

@@ -281,6 +281,16 @@ namespace Lorsafen.SharePoint.Wss.WebApplications
 			return webApp;
 		}
 
+		/// <summary>
+		/// The zone of that name (e.g. 'Internet'); an empty name is the Default zone.
+		/// </summary>
+		public static SPUrlZone GetUrlZone(string zoneName)
+		{
+			if (string.IsNullOrEmpty(zoneName))
+				return SPUrlZone.Default;
+			return (SPUrlZone)Enum.Parse(typeof(SPUrlZone), zoneName);
+		}
+
 		public static SPWebApplication GetWebAppFromName(string name)
 		{
 			TraceHelper.TraceMethodStart(TraceSwitch, STR_ClassName, "GetWebAppFromName");
