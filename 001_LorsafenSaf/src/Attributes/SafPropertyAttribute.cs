@@ -12,6 +12,7 @@ namespace Lorsafen.Saf.Attributes
 		private InputHint inputHint;
 		private string readMore;
 		private bool readOnly;
+		private ReleaseStatus releaseStatus;
 		private string remarks;
 		private bool renderAsExpression;
 		private bool required;
@@ -50,6 +51,12 @@ namespace Lorsafen.Saf.Attributes
 			set { readMore = value; }
 		}
 
+		public ReleaseStatus ReleaseStatus
+		{
+			get { return releaseStatus; }
+			set { releaseStatus = value; }
+		}
+
 		public string Remarks
 		{
 			get { return remarks; }
@@ -61,11 +68,6 @@ namespace Lorsafen.Saf.Attributes
 			get { return renderAsExpression; }
 			set { renderAsExpression = value; }
 		}
-
-		/// <summary>
-		/// How far the property is tested, like SafClassAttribute.ReleaseStatus for a class.
-		/// </summary>
-		public ReleaseStatus ReleaseStatus { get; set; }
 
 		public bool Required
 		{

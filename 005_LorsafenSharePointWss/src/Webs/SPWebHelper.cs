@@ -7,7 +7,7 @@ namespace Lorsafen.SharePoint.Wss.Webs
     /// <summary>
     /// Opens, checks, creates and deletes webs. URLs of sub-webs are relative to the parent web.
     /// </summary>
-    public class SPWebHelper : WssHelperBase
+    public partial class SPWebHelper : WssHelperBase
     {
         private const string STR_ClassName = "SPWebHelper";
 
