@@ -107,7 +107,7 @@ namespace Lorsafen.Saf.Actions.Wss.Column
 
             Trace.TraceMethodEnd("UndoAction");
 
-            return ProcessStatus.Success;
+            return processStatus;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Lorsafen.Saf.Actions.Wss.Column
             #endregion
             // create the lookup field in the web specified in the context
             Microsoft.SharePoint.SPFieldLookup spFieldLookup = SPListHelper.CreateLookupField(entity.FieldName, entity.Group,
-                entity.Required, entity.AllowMultipleValues, TargetWeb, entity.LookupListUrl, entity.LookupFieldName);
+                entity.Required.Value, entity.AllowMultipleValues.Value, TargetWeb, entity.LookupListUrl, entity.LookupFieldName);
             // A null field from the helper is the only failure signal here. It is reported as
             // Error and the method-end trace is skipped.
             if (spFieldLookup == null)

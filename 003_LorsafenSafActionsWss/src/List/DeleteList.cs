@@ -20,8 +20,8 @@ namespace Lorsafen.Saf.Actions.Wss.List
     public class DeleteList : WSSActionBase<ListToDelete>
     {
         /// <summary>
-        /// Key of the web property that holds the recycle-bin IDs from the last recycle. A later
-        /// DeleteList on the same web overwrites it.
+        /// Start of the key of the web property that holds the recycle-bin IDs of an entity's recycle;
+        /// the entity's unique key completes it.
         /// </summary>
         public const string DeletedListPropName = "DeletedListGuid";
 
@@ -51,11 +51,11 @@ namespace Lorsafen.Saf.Actions.Wss.List
             // throw here on an unset flag.
             if (entity.Destroy.Value)
             {
-                Trace.TraceVerbose("This list {0} cannot be restored in this web {1} - it was originally deleted and not sent to the Recycle Bin.", TargetWeb.Url, entity.ListName);
+                Trace.TraceVerbose("This list {0} cannot be restored in this web {1} - it was originally deleted and not sent to the Recycle Bin.", entity.ListName, TargetWeb.Url);
                 return ProcessStatus.NoLongerAvailable;
             }
 
-            Guid[] objectChangeId = GetProperty<Guid[]>(TargetWeb, DeletedListPropName);
+            Guid[] objectChangeId = GetProperty<Guid[]>(TargetWeb, DeletedListPropName + GetUniqueKey(entity));
             if (null == objectChangeId)
             {
                 TraceHelper.TraceVerbose(TraceSwitch, "DeleteList", "Cannot find Ids of the deleted list items for list '{0}' in web '{1}'", entity.ListName, TargetWeb.Url);
@@ -69,11 +69,11 @@ namespace Lorsafen.Saf.Actions.Wss.List
                 Guid deletedGuid = objectChangeId[i];
                 if (deletedGuid == Guid.Empty)
                 {
-                    Trace.TraceWarning("This object {0} cannot be restored in this web {1} - as the Guid cannot be determined.", TargetWeb.Url, entity.ListName);
+                    Trace.TraceWarning("This object {0} cannot be restored in this web {1} - as the Guid cannot be determined.", entity.ListName, TargetWeb.Url);
                     return ProcessStatus.NoLongerAvailable;
                 }
 
-                Trace.TraceVerbose("Restoring this object {0}('{2}') to this web {1}", TargetWeb.Url, entity.ListName, deletedGuid.ToString());
+                Trace.TraceVerbose("Restoring this object {0}('{2}') to this web {1}", entity.ListName, TargetWeb.Url, deletedGuid.ToString());
 
                 SPListHelper.RestoreFromRecycleBin(TargetWeb, objectChangeId[i]);
             }
@@ -111,7 +111,7 @@ namespace Lorsafen.Saf.Actions.Wss.List
                 Trace.TraceVerbose("Attempting to recycle this list {0} in this web {1}", entity.ListName, TargetWeb.Url);
                 // save the state for the undo
                 deletedChangeId = SPListHelper.RecycleList(TargetWeb, entity.ListName, entity.ListItemsOnly.Value);
-                SaveProperty(TargetWeb, DeletedListPropName, deletedChangeId);
+                SaveProperty(TargetWeb, DeletedListPropName + GetUniqueKey(entity), deletedChangeId);
             }
             return ProcessStatus.Success;
         }

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
-using Microsoft.SharePoint.WebControls;
 using Lorsafen.SharePoint.Wss.Exceptions;
 using Lorsafen.SharePoint.Wss.Resources;
 using Lorsafen.SharePoint.Wss.Columns;

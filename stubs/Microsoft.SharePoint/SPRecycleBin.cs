@@ -1,0 +1,72 @@
+// Stand-in for Microsoft.SharePoint.SPRecycleBinItem and SPRecycleBinItemCollection (stubs/): a web's
+// recycle bin in memory; each item knows how to put back what was recycled.
+using System;
+using System.Collections.Generic;
+
+namespace Microsoft.SharePoint
+{
+    public class SPRecycleBinItem
+    {
+        private readonly Guid id = Guid.NewGuid();
+        private readonly Action restore;
+
+        internal SPRecycleBinItem(string title, Action restore)
+        {
+            Title = title;
+            this.restore = restore;
+        }
+
+        public Guid ID
+        {
+            get { return id; }
+        }
+
+        public string Title { get; private set; }
+
+        internal void Restore()
+        {
+            restore();
+        }
+    }
+
+    public class SPRecycleBinItemCollection
+    {
+        private readonly List<SPRecycleBinItem> items = new List<SPRecycleBinItem>();
+
+        internal Guid Add(string title, Action restore)
+        {
+            SPRecycleBinItem item = new SPRecycleBinItem(title, restore);
+            items.Add(item);
+            return item.ID;
+        }
+
+        public int Count
+        {
+            get { return items.Count; }
+        }
+
+        /// <summary>
+        /// The item of that ID; throws when the bin holds none.
+        /// </summary>
+        public SPRecycleBinItem GetItemById(Guid id)
+        {
+            SPRecycleBinItem item = items.Find(i => i.ID == id);
+            if (item == null)
+                throw new ArgumentException("The recycle bin holds no item '" + id + "'.");
+            return item;
+        }
+
+        /// <summary>
+        /// Puts the items back where they were recycled from and takes them out of the bin.
+        /// </summary>
+        public void Restore(Guid[] ids)
+        {
+            foreach (Guid id in ids)
+            {
+                SPRecycleBinItem item = GetItemById(id);
+                items.Remove(item);
+                item.Restore();
+            }
+        }
+    }
+}
