@@ -32,7 +32,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPContentType
+    public partial class SPContentType
     {
         private readonly SPFieldLinkCollection fieldLinks = new SPFieldLinkCollection();
 
@@ -59,7 +59,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPContentTypeCollection : IEnumerable
+    public partial class SPContentTypeCollection : IEnumerable
     {
         private readonly List<SPContentType> contentTypes = new List<SPContentType>();
 
@@ -92,7 +92,7 @@ namespace Microsoft.SharePoint
         public Guid Id { get; private set; }
     }
 
-    public class SPFieldLinkCollection
+    public partial class SPFieldLinkCollection
     {
         private readonly List<SPFieldLink> links = new List<SPFieldLink>();
 

@@ -71,7 +71,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPFolder
+    public partial class SPFolder
     {
         private readonly SPWeb web;
         private readonly Hashtable properties = new Hashtable();
@@ -102,7 +102,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPList
+    public partial class SPList
     {
         private readonly Guid id = Guid.NewGuid();
         private readonly SPWeb parentWeb;
@@ -240,7 +240,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPDocumentLibrary : SPList
+    public partial class SPDocumentLibrary : SPList
     {
         internal SPDocumentLibrary(SPWeb web, string title, string description, SPListTemplate template)
             : base(web, title, description, template)
@@ -250,7 +250,7 @@ namespace Microsoft.SharePoint
         public bool EnableModeration { get; set; }
     }
 
-    public class SPListCollection : IEnumerable
+    public partial class SPListCollection : IEnumerable
     {
         private readonly SPWeb web;
         internal readonly List<SPList> Store = new List<SPList>();

@@ -9,7 +9,7 @@ using System.Xml.Linq;
 
 namespace Microsoft.SharePoint
 {
-    public class SPListItem
+    public partial class SPListItem
     {
         private readonly SPList list;
         private readonly Hashtable values = new Hashtable(StringComparer.OrdinalIgnoreCase);
@@ -104,7 +104,7 @@ namespace Microsoft.SharePoint
     /// <summary>
     /// The items of a list as they were when the collection was read.
     /// </summary>
-    public class SPListItemCollection : IEnumerable
+    public partial class SPListItemCollection : IEnumerable
     {
         private readonly SPList list;
         private readonly List<SPListItem> items;
