@@ -13,7 +13,7 @@ namespace Lorsafen.Saf.Agent.Tests
     [TestClass]
     public class ListsAndColumnsTests
     {
-        private static string Action(string action, string entity, params string[] properties)
+        internal static string Action(string action, string entity, params string[] properties)
         {
             string values = string.Empty;
             for (int i = 0; i < properties.Length; i += 2)
@@ -22,7 +22,7 @@ namespace Lorsafen.Saf.Agent.Tests
                    entity + "\">" + values + "</object></list></property></object>";
         }
 
-        private static MacroReport Run(string url, ProcessMode mode, params string[] actions)
+        internal static MacroReport Run(string url, ProcessMode mode, params string[] actions)
         {
             string xml = "<objects xmlns=\"http://www.springframework.net\"><object id=\"MacroToProcess\" type=\"Macro\">" +
                          "<constructor-arg name=\"id\" value=\"{41C84942-B11C-4acf-B773-00FA3FF53756}\"/>" +
@@ -31,7 +31,7 @@ namespace Lorsafen.Saf.Agent.Tests
             return new Saf().RunMacro(url, mode, xml);
         }
 
-        private static SPWeb Web(string url)
+        internal static SPWeb Web(string url)
         {
             return new SPSite(url).OpenWeb();
         }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace Microsoft.SharePoint
 {
-    public struct SPContentTypeId
+    public partial struct SPContentTypeId
     {
         private readonly string id;
 
@@ -63,9 +63,10 @@ namespace Microsoft.SharePoint
     {
         private readonly List<SPContentType> contentTypes = new List<SPContentType>();
 
-        internal void Add(SPContentType contentType)
+        public SPContentType Add(SPContentType contentType)
         {
-            contentTypes.Add(contentType);
+            contentTypes.Add(contentType = Adopt(contentType));
+            return contentType;
         }
 
         /// <summary>
@@ -87,9 +88,12 @@ namespace Microsoft.SharePoint
         public SPFieldLink(SPField field)
         {
             Id = field.Id;
+            Name = field.InternalName;
         }
 
         public Guid Id { get; private set; }
+
+        public string Name { get; private set; }
     }
 
     public partial class SPFieldLinkCollection

@@ -55,7 +55,7 @@ namespace Microsoft.SharePoint
 
         public SPContentTypeCollection ContentTypes
         {
-            get { return contentTypes ?? (contentTypes = new SPContentTypeCollection()); }
+            get { return contentTypes ?? (contentTypes = new SPContentTypeCollection { Web = this }); }
         }
 
         public SPRecycleBinItemCollection RecycleBin

@@ -152,9 +152,9 @@ namespace Lorsafen.Saf.Actions.Wss.ContentType
 
 			// Use default values
 			if (!entity.ExcludeSystemTypes.HasValue) entity.ExcludeSystemTypes = true;
-			// Columns are kept unless asked, and changes are applied rather than only reported.
-			// For example, an entity with only ReportFileName set excludes system types, keeps
-			// columns and applies changes.
+			// Columns are kept unless asked. ContentTypeInfo starts report-only, so only a
+			// ReportOnlyMode set to null gets false here: an entity with only ReportFileName set
+			// excludes system types, keeps columns and only reports.
 			if (!entity.RemoveColumns.HasValue) entity.RemoveColumns = false;
 			if (!entity.ReportOnlyMode.HasValue) entity.ReportOnlyMode = false;
 			if (!entity.UpdateFields.HasValue) entity.UpdateFields = false;
