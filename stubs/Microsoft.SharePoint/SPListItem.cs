@@ -53,7 +53,7 @@ namespace Microsoft.SharePoint
         /// </summary>
         public string Url
         {
-            get { return list.RootFolder.Url + "/" + (this["FileLeafRef"] as string ?? id + "_.000"); }
+            get { return (File != null ? File.ParentFolder : list.RootFolder).Url + "/" + (this["FileLeafRef"] as string ?? id + "_.000"); }
         }
 
         /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Lorsafen.SharePoint.Wss.Entities;
-
 using Lorsafen.Saf.Attributes;
 using Lorsafen.Saf.Engine;
 
