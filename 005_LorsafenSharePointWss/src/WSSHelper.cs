@@ -22,12 +22,12 @@ namespace Lorsafen.SharePoint.Wss
     public static class WSSHelper
     {
         /// <summary>
-        /// Each read returns a fresh ContentMigration2. Its import fields are per instance, so the
+        /// Each read returns a fresh ContentMigrationHelper. Its import fields are per instance, so the
         /// same instance must be used for the whole import call.
         /// </summary>
-        public static ContentMigration2 ContentMigration
+        public static ContentMigrationHelper ContentMigration
         {
-            get { return new ContentMigration2();}
+            get { return new ContentMigrationHelper();}
         }
         /// <summary>
         /// A new SecurityHelper on every access, with nothing cached.

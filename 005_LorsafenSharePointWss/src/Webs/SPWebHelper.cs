@@ -23,6 +23,18 @@ namespace Lorsafen.SharePoint.Wss.Webs
             }
         }
 
+        /// <summary>
+        /// Opens the web of the site collection at an absolute or server-relative URL; with none,
+        /// the web the site was opened at. The caller disposes it.
+        /// </summary>
+        public static SPWeb GetWeb(SPSite site, string webUrl)
+        {
+            ValidationHelper.VerifyObjectArgument(site, "site");
+            if (string.IsNullOrEmpty(webUrl))
+                return site.OpenWeb();
+            return site.OpenWeb(webUrl.Contains("://") ? new System.Uri(webUrl).AbsolutePath : webUrl);
+        }
+
         public static bool WebExists(SPWeb parent, string url)
         {
             ValidationHelper.VerifyObjectArgument(parent, "parent");

@@ -14,7 +14,7 @@ namespace Lorsafen.SharePoint.Wss.ContentMigration
     /// <summary>
     /// Helper methods for exporting and importing lists, list items and webs
     /// </summary>
-    public class ContentMigration2 : WssHelperBase
+    public class ContentMigrationHelper : WssHelperBase
     {
         /// <summary>
         /// Destination list read by OnImportStarted. It is set only by ImportToList, so a ListItem

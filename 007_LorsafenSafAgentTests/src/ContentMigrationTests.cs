@@ -1,0 +1,122 @@
+namespace Lorsafen.Saf.Agent.Tests
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Xml.Linq;
+    using Lorsafen.Saf.Engine;
+    using Microsoft.SharePoint;
+    using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+    /// <summary>
+    /// The content migration actions through the agent's service class: packages are written to a
+    /// folder of the test's own under the temp folder, on a site collection of each test's own.
+    /// </summary>
+    [TestClass]
+    public class ContentMigrationTests
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "saf-cmp-" + Guid.NewGuid().ToString("N"));
+
+        [TestCleanup]
+        public void Cleanup()
+        {
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+        }
+
+        /// <summary>An action of one entity, whose ExportSettings or ImportSettings name the package file.</summary>
+        private string Action(string action, string entity, string file, params string[] properties)
+        {
+            string settings = entity.Contains("Import") ? "ImportSettings" : "ExportSettings";
+            string values = "<property name=\"" + settings + "\"><object type=\"Lorsafen.SharePoint.Wss.ContentMigration." + settings +
+                ", Lorsafen.SharePoint.Wss\"><property name=\"FileLocation\" value=\"" + folder + "\"/><property name=\"BaseFileName\" value=\"" +
+                file + "\"/></object></property>";
+            for (int i = 0; i < properties.Length; i += 2)
+                values += "<property name=\"" + properties[i] + "\" value=\"" + properties[i + 1] + "\"/>";
+            return "<object type=\"Action." + action + "\"><property name=\"EntityList\"><list><object type=\"Entity." + entity + "\">" +
+                   values + "</object></list></property></object>";
+        }
+
+        private static ProcessStatus Run(string url, params string[] actions)
+        {
+            string xml = "<objects xmlns=\"http://www.springframework.net\"><object id=\"MacroToProcess\" type=\"Macro\">" +
+                         "<constructor-arg name=\"id\" value=\"{0D8E4B7A-3C1F-4E59-A1D2-7B6C5E4F3A21}\"/>" +
+                         "<constructor-arg name=\"actions\"><list element-type=\"IAction\">" + string.Concat(actions) +
+                         "</list></constructor-arg></object></objects>";
+            return new Saf().RunMacro(url, ProcessMode.Do, xml).Status;
+        }
+
+        private static SPWeb TeamSiteWithTasks(string url)
+        {
+            SPWeb web = new SPSite(url).OpenWeb();
+            foreach (string title in new[] { "first", "second" })
+            {
+                SPListItem item = web.Lists["Tasks"].Items.Add();
+                item["Title"] = title;
+                item["Hours"] = title.Length;
+                item.Update();
+            }
+            return web;
+        }
+
+        private XElement Package(string file)
+        {
+            return XElement.Load(Path.Combine(folder, file));
+        }
+
+        [TestMethod]
+        public void ExportListThenImportListItemCopiesTheItemsIntoAnotherWebsList()
+        {
+            SPWeb source = TeamSiteWithTasks("http://migration-list");
+            SPWeb target = source.Webs.Add("copy", "Copy", string.Empty, 1033, "STS#0", false, false);
+
+            Assert.AreEqual(ProcessStatus.Success, Run(source.Url,
+                Action("ExportList", "ListExportSettings", "tasks.xml", "SiteUrl", source.Url, "ListName", "Tasks"),
+                Action("ImportListItem", "ListItemImportSettings", "tasks.xml", "SiteUrl", target.Url, "ListName", "Tasks")));
+
+            Assert.AreEqual(2, Package("tasks.xml").Elements("ListItem").Count());
+            SPListItemCollection items = target.Lists["Tasks"].Items;
+            Assert.AreEqual(2, items.Count);
+            Assert.AreEqual("first", items[0].Title);
+            Assert.AreEqual(6, items[1]["Hours"]);
+            Assert.AreEqual(2, source.Lists["Tasks"].ItemCount);
+        }
+
+        [TestMethod]
+        public void ExportListItemWritesOnlyThatItem()
+        {
+            SPWeb web = TeamSiteWithTasks("http://migration-item");
+
+            Assert.AreEqual(ProcessStatus.Success, Run(web.Url,
+                Action("ExportListItem", "ListItemExportSettings", "item.xml", "ListName", "Tasks", "ListItemId", "2")));
+
+            XElement item = Package("item.xml").Elements("ListItem").Single();
+            Assert.AreEqual("/Lists/Tasks/2_.000", (string)item.Attribute("SourceUrl"));
+            Assert.AreEqual("second", item.Elements("Field").Single(f => (string)f.Attribute("Name") == "Title").Value);
+        }
+
+        [TestMethod]
+        public void ExportWebTakesTheSubWebsUnlessIgnoreSubWebs()
+        {
+            SPWeb web = TeamSiteWithTasks("http://migration-web");
+            web.Webs.Add("sub", "Sub", string.Empty, 1033, "STS#0", false, false);
+
+            Assert.AreEqual(ProcessStatus.Success, Run(web.Url,
+                Action("ExportWeb", "WebExportSettings", "all.xml"),
+                Action("ExportWeb", "WebExportSettings", "own.xml", "IgnoreSubWebs", "true")));
+
+            XElement all = Package("all.xml").Element("Web");
+            Assert.AreEqual("Sub", (string)all.Element("Web").Attribute("Title"));
+            Assert.AreEqual(2, all.Elements("List").Single(l => (string)l.Attribute("Title") == "Tasks").Elements("ListItem").Count());
+            Assert.IsNull(Package("own.xml").Element("Web").Element("Web"));
+        }
+
+        [TestMethod]
+        public void AListThatIsNotThereIsAnErrorAndWritesNoPackage()
+        {
+            Assert.AreEqual(ProcessStatus.Error, Run("http://migration-missing",
+                Action("ExportList", "ListExportSettings", "none.xml", "ListName", "Missing")));
+            Assert.IsFalse(File.Exists(Path.Combine(folder, "none.xml")));
+        }
+    }
+}
