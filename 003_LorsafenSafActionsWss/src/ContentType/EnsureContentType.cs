@@ -75,7 +75,7 @@ namespace Lorsafen.Saf.Actions.Wss.ContentType
             Trace.TraceVerbose("Starting to Parse {0}", entity.FilePath);
             ProcessStatus returnValue;
 
-            // A false result maps to Failed, but the web is still updated afterwards.
+            // A false result maps to Error, but the web is still updated afterwards.
             bool returnStatus = SPContentTypeHelper.SaveContentType(TargetWeb, camlDoc, entity.RemoveInChild.Value, base.StopOnDoException, entity.PushChangesToList.Value);
 
             if (returnStatus)

@@ -83,7 +83,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
 
 		/// <summary>
 		/// Do and Undo share this routine; any result other than a reported add or remove is
-		/// returned as Failed.
+		/// returned as Error.
 		/// </summary>
 		private ProcessStatus AddFileToFolder(AddFileInfo entity, SPWeb web, ProcessMode mode)
 		{
@@ -93,7 +93,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
 			if(mode == ProcessMode.Do)
 			{
 				// An empty or null URL from the helper means nothing was added, and the step
-				// reports Failed.
+				// reports Error.
 				string fileUrl = SPFileHelper.AddFileToList(TargetWeb, entity.FolderUrl, entity.FileName, entity.FileDirectory, entity.RemoveFileIfExist);
 
 				if(!string.IsNullOrEmpty(fileUrl))

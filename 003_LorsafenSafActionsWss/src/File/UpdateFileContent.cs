@@ -91,7 +91,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
             this.Trace.TraceMethodStart("UpdateSPFileContent");
             bool status = false;
 
-            // A mode other than Process or Undo leaves status false, which returns Fatal.
+            // A mode other than Do or Undo leaves status false, which returns Error.
             if (mode == ProcessMode.Do)
             {
                 status = SPFileHelper.UpdateFileContent(this.TargetWeb,entity.FileUrls, entity.DiskFilePath);
@@ -103,7 +103,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
             }
             this.Trace.TraceMethodEnd("UpdateSPFileContent");
 
-            // The helper's bool is the only signal; false from either call returns Fatal.
+            // The helper's bool is the only signal; false from either call returns Error.
             if (status)
             {
                 return ProcessStatus.Success;
