@@ -87,5 +87,12 @@ namespace Lorsafen.Saf.Agent.Tests
             Assert.AreEqual(ProcessStatus.Stop, stopped.Status);
             CollectionAssert.AreEqual(new[] { "Do first", "Undo first" }, File.ReadAllLines(LogFile));
         }
+    
+        [TestMethod]
+        [ExpectedException(typeof(System.Xml.XmlException))]
+        public void MalformedXmlFailsInTheAdapter()
+        {
+            Run(ProcessMode.Do, "<objects");
+        }
     }
 }
