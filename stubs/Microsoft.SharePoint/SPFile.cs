@@ -39,7 +39,7 @@ namespace Microsoft.SharePoint
         public string Comment { get; set; }
     }
 
-    public class SPFile
+    public partial class SPFile
     {
         private readonly string missingUrl;
         private readonly SPFolder folder;

@@ -5,7 +5,6 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
 	using Lorsafen.Saf.Attributes;
 	using Lorsafen.Saf.Engine;
 	using System.Web.UI.WebControls.WebParts;
-using Lorsafen.Saf.Engine.Entities.Attributes;
 using Lorsafen.Utils;
 	/// <summary>
 	/// Defines a set of parameters for a SharePoint Web Part.

@@ -11,13 +11,13 @@ namespace Lorsafen.Saf.Actions.Wss.WebPart
 	using Microsoft.SharePoint.WebControls;
 	using System.Web.UI.WebControls.WebParts;
 	using Lorsafen.SharePoint.Wss.WebParts;
-	using Lorsafen.Saf.Engine.Entities.Attributes;
 	using Lorsafen.SharePoint;
 	using Lorsafen.SharePoint.Wss.Security;
 	using Lorsafen.SharePoint.Wss.Url;
 	using Lorsafen.SharePoint.Wss.Lists;
 	using Lorsafen.SharePoint.Wss.Files;
 	using Lorsafen.SharePoint.SharedWebParts.Entities;
+	using Lorsafen.Utils;
 
     /// <summary>
     /// This Action Adds a specified list of web parts to the given page.

@@ -10,7 +10,6 @@ namespace Lorsafen.Saf.Actions.Wss.WebPart
 	using Microsoft.SharePoint.WebControls;
 	using System.Web.UI.WebControls.WebParts;
 	using Lorsafen.SharePoint.Wss.WebParts;
-	using Lorsafen.Saf.Engine.Entities.Attributes;
 	using Lorsafen.SharePoint;
 	using Lorsafen.SharePoint.Wss.Security;
 	using Lorsafen.SharePoint.Wss.Url;
