@@ -2,8 +2,6 @@
 // SPModerationInformation and SPModerationStatusType (stubs/): a file of a library is an item of it
 // that holds the file's content, its version number, check-out and content approval, in memory.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace Microsoft.SharePoint
@@ -215,7 +213,7 @@ namespace Microsoft.SharePoint
     /// <summary>
     /// The files of a folder (not those of its sub-folders).
     /// </summary>
-    public class SPFileCollection : IEnumerable
+    public class SPFileCollection
     {
         private readonly SPFolder folder;
 
@@ -224,19 +222,10 @@ namespace Microsoft.SharePoint
             this.folder = folder;
         }
 
-        private IEnumerable<SPFile> Files
-        {
-            get { return folder.ParentList.ItemStore.Where(i => i.File != null && i.File.ParentFolder == folder).Select(i => i.File); }
-        }
-
-        public int Count
-        {
-            get { return Files.Count(); }
-        }
-
         internal SPFile Find(string name)
         {
-            return Files.FirstOrDefault(f => f.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            return folder.ParentList.ItemStore.Select(i => i.File)
+                .FirstOrDefault(f => f != null && f.ParentFolder == folder && f.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
@@ -260,11 +249,6 @@ namespace Microsoft.SharePoint
             item.File.AddVersion(!list.EnableMinorVersions, file, null);
             item.Update();
             return item.File;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return Files.GetEnumerator();
         }
     }
 }

@@ -11,13 +11,8 @@ namespace Microsoft.SharePoint
 {
     public enum SPBaseType
     {
-        UnspecifiedBaseType = -1,
         GenericList = 0,
-        DocumentLibrary = 1,
-        Unused = 2,
-        DiscussionBoard = 3,
-        Survey = 4,
-        Issue = 5
+        DocumentLibrary = 1
     }
 
     public enum SPListTemplateType
@@ -218,7 +213,7 @@ namespace Microsoft.SharePoint
         public Guid Recycle()
         {
             parentWeb.Lists.Delete(id);
-            return parentWeb.RecycleBin.Add(Title, () => parentWeb.Lists.Store.Add(this));
+            return parentWeb.RecycleBin.Add(() => parentWeb.Lists.Store.Add(this));
         }
 
         public void Update()

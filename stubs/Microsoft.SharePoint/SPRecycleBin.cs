@@ -10,9 +10,8 @@ namespace Microsoft.SharePoint
         private readonly Guid id = Guid.NewGuid();
         private readonly Action restore;
 
-        internal SPRecycleBinItem(string title, Action restore)
+        internal SPRecycleBinItem(Action restore)
         {
-            Title = title;
             this.restore = restore;
         }
 
@@ -20,8 +19,6 @@ namespace Microsoft.SharePoint
         {
             get { return id; }
         }
-
-        public string Title { get; private set; }
 
         internal void Restore()
         {
@@ -33,9 +30,9 @@ namespace Microsoft.SharePoint
     {
         private readonly List<SPRecycleBinItem> items = new List<SPRecycleBinItem>();
 
-        internal Guid Add(string title, Action restore)
+        internal Guid Add(Action restore)
         {
-            SPRecycleBinItem item = new SPRecycleBinItem(title, restore);
+            SPRecycleBinItem item = new SPRecycleBinItem(restore);
             items.Add(item);
             return item.ID;
         }

@@ -1,7 +1,6 @@
 // Stand-in for Microsoft.SharePoint.SPView, SPViewCollection and SPViewFieldCollection (stubs/): a
 // list's views, in memory: the fields they show, their query, row limit and paging.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 
@@ -50,14 +49,9 @@ namespace Microsoft.SharePoint
     /// <summary>
     /// The names of the fields a view shows, in order.
     /// </summary>
-    public class SPViewFieldCollection : IEnumerable
+    public class SPViewFieldCollection
     {
         private readonly List<string> names = new List<string>();
-
-        public int Count
-        {
-            get { return names.Count; }
-        }
 
         public void Add(string strField)
         {
@@ -67,11 +61,6 @@ namespace Microsoft.SharePoint
         public bool Exists(string strField)
         {
             return names.Exists(n => n.Equals(strField, StringComparison.OrdinalIgnoreCase));
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return names.GetEnumerator();
         }
     }
 

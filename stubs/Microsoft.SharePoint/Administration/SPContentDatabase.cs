@@ -8,23 +8,16 @@ namespace Microsoft.SharePoint.Administration
     public class SPContentDatabase
     {
         private readonly string name;
-        private readonly string server;
         internal SPContentDatabaseCollection Owner;
 
-        internal SPContentDatabase(string name, string server)
+        internal SPContentDatabase(string name)
         {
             this.name = name;
-            this.server = server;
         }
 
         public string Name
         {
             get { return name; }
-        }
-
-        public string Server
-        {
-            get { return server; }
         }
 
         /// <summary>Drops the database: its web application no longer has it.</summary>

@@ -8,22 +8,17 @@ namespace Microsoft.SharePoint.Administration
     {
         public SPIisSettings(string serverComment, bool allowAnonymous, bool useNtlm, SPServerBinding serverBinding, SPSecureBinding secureBinding, DirectoryInfo path)
         {
-            ServerComment = serverComment;
             AllowAnonymous = allowAnonymous;
             UseNtlm = useNtlm;
             ServerBinding = serverBinding;
-            SecureBinding = secureBinding;
             Path = path;
         }
 
-        public string ServerComment { get; }
         public bool AllowAnonymous { get; }
         /// <summary>True when the site authenticates by NTLM only.</summary>
         public bool UseNtlm { get; }
         /// <summary>The plain HTTP binding; null for an SSL site.</summary>
         public SPServerBinding ServerBinding { get; }
-        /// <summary>The SSL binding; null for a plain HTTP site.</summary>
-        public SPSecureBinding SecureBinding { get; }
         /// <summary>The site's root folder.</summary>
         public DirectoryInfo Path { get; }
     }

@@ -55,16 +55,11 @@ namespace Microsoft.SharePoint.Administration
                 throw new InvalidOperationException("A web application already answers at '" + uri + "'.");
 
             SPWebApplication webApp = new SPWebApplication(farm, ServerComment ?? "SharePoint - " + uri.Port);
-            SPServerBinding serverBinding = null;
-            SPSecureBinding secureBinding = null;
-            if (UseSecureSocketsLayer)
-                secureBinding = new SPSecureBinding { Port = uri.Port };
-            else
-                serverBinding = new SPServerBinding { Port = uri.Port, HostHeader = HostHeader };
+            SPServerBinding serverBinding = UseSecureSocketsLayer ? null : new SPServerBinding { Port = uri.Port, HostHeader = HostHeader };
             DirectoryInfo path = RootDirectory ?? new DirectoryInfo(@"C:\Inetpub\wwwroot\wss\VirtualDirectories\" + uri.Port);
-            webApp.IisSettings.Add(SPUrlZone.Default, new SPIisSettings(webApp.Name, AllowAnonymousAccess, UseNTLMExclusively, serverBinding, secureBinding, path));
+            webApp.IisSettings.Add(SPUrlZone.Default, new SPIisSettings(webApp.Name, AllowAnonymousAccess, UseNTLMExclusively, serverBinding, null, path));
             webApp.AlternateUrls.SetResponseUrl(new SPAlternateUrl(uri, SPUrlZone.Default));
-            webApp.ContentDatabases.Add(new SPContentDatabase(DatabaseName, DatabaseServer));
+            webApp.ContentDatabases.Add(new SPContentDatabase(DatabaseName));
             SPWebService.ContentService.WebApplications.Add(webApp);
             return webApp;
         }

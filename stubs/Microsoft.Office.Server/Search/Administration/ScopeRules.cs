@@ -46,7 +46,7 @@ namespace Microsoft.Office.Server.Search.Administration
 
         public ScopeRule CreatePropertyQueryRule(ScopeRuleFilterBehavior filterBehavior, ManagedProperty property, string value)
         {
-            return Add(new ScopeRule { RuleType = ScopeRuleType.PropertyQuery, FilterBehavior = filterBehavior, Property = property, Value = value });
+            return Add(new ScopeRule { RuleType = ScopeRuleType.PropertyQuery, FilterBehavior = filterBehavior, Property = property });
         }
 
         public ScopeRule CreateUrlRule(ScopeRuleFilterBehavior filterBehavior, UrlScopeRuleType urlRuleType, string matchingString)
@@ -78,8 +78,6 @@ namespace Microsoft.Office.Server.Search.Administration
         public ScopeRuleFilterBehavior FilterBehavior { get; internal set; }
 
         public ManagedProperty Property { get; internal set; }
-
-        public string Value { get; internal set; }
 
         public UrlScopeRuleType UrlRuleType { get; internal set; }
 
