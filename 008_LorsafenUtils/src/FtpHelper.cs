@@ -17,9 +17,6 @@ namespace Lorsafen.Utils
         /// <exception cref="IOException">The local file cannot be read.</exception>
         public static void UploadFile(string ftpAddress, string localFile, string userName, string password)
         {
-            ValidationHelper.VerifyStringArgument(ftpAddress, "ftpAddress");
-            ValidationHelper.VerifyStringArgument(localFile, "localFile");
-
             byte[] content = File.ReadAllBytes(localFile);
             string target = ftpAddress.TrimEnd('/') + "/" + Path.GetFileName(localFile);
 

@@ -34,10 +34,8 @@ namespace Lorsafen.Utils
                 new XmlSerializer(type).Serialize(writer, value, CreateEmptyNamespaces());
             }
 
-            // A root that already has a "type" attribute of its own keeps it.
             XmlElement root = document.DocumentElement;
-            if (!root.HasAttribute(TypeAttributeName))
-                root.SetAttribute(TypeAttributeName, GetTypeName(type));
+            root.SetAttribute(TypeAttributeName, GetTypeName(type));
 
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.OmitXmlDeclaration = true;
@@ -52,21 +50,11 @@ namespace Lorsafen.Utils
         }
 
         /// <summary>
-        /// Reads markup written by Serialize. The root "type" attribute is used when it names T or
-        /// a type derived from it; otherwise (or when absent) the markup is read as T.
+        /// Reads markup that Serialize wrote from a T, as a T.
         /// </summary>
         public static T Deserialize<T>(string xml)
         {
-            Type type = typeof(T);
-            string typeName = ReadRootTypeName(xml);
-            if (!string.IsNullOrEmpty(typeName))
-            {
-                Type named = ResolveType(typeName);
-                if (named != null && type.IsAssignableFrom(named))
-                    type = named;
-            }
-
-            return (T)DeserializeAs(xml, type);
+            return (T)DeserializeAs(xml, typeof(T));
         }
 
         /// <summary>
@@ -119,24 +107,35 @@ namespace Lorsafen.Utils
         }
 
         /// <summary>
-        /// Finds a type by a name that may lack assembly parts (also in its generic arguments):
-        /// Type.GetType first, then every assembly loaded in the AppDomain. Null when not found.
+        /// Finds a type by a name that may lack assembly parts (also in its generic arguments): in
+        /// the named assembly, or else in every assembly loaded in the AppDomain. Null when not found.
         /// </summary>
         internal static Type ResolveType(string typeName)
         {
-            try
-            {
-                Type type = Type.GetType(typeName, false);
-                if (type != null)
-                    return type;
+            return Type.GetType(typeName, null, FindType, false);
+        }
 
-                return Type.GetType(typeName, null, FindType, false);
-            }
-            catch (ArgumentException)
+        /// <summary>
+        /// Reads the current element: each child element goes to readElement with its local name,
+        /// which reads it whole (or skips it); whitespace and text between them are skipped.
+        /// </summary>
+        internal static void ReadChildren(XmlReader reader, Action<string> readElement)
+        {
+            bool isEmpty = reader.IsEmptyElement;
+            reader.ReadStartElement();
+            if (isEmpty)
+                return;
+
+            reader.MoveToContent();
+            while (reader.NodeType != XmlNodeType.EndElement && reader.NodeType != XmlNodeType.None)
             {
-                // A malformed name is treated as not found.
-                return null;
+                if (reader.NodeType == XmlNodeType.Element)
+                    readElement(reader.LocalName);
+                else
+                    reader.Skip();
+                reader.MoveToContent();
             }
+            reader.ReadEndElement();
         }
 
         /// <summary>
@@ -156,13 +155,9 @@ namespace Lorsafen.Utils
             if (assembly != null)
                 return assembly.GetType(name, false, ignoreCase);
 
-            Type type = Type.GetType(name, false, ignoreCase);
-            if (type != null)
-                return type;
-
             foreach (Assembly loaded in AppDomain.CurrentDomain.GetAssemblies())
             {
-                type = loaded.GetType(name, false, ignoreCase);
+                Type type = loaded.GetType(name, false, ignoreCase);
                 if (type != null)
                     return type;
             }

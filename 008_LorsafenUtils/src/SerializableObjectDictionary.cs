@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml;
@@ -30,34 +29,11 @@ namespace Lorsafen.Utils
         {
         }
 
-        /// <summary>
-        /// Copies the entries of a non-generic dictionary, such as the one Spring.NET builds for a
-        /// &lt;dictionary&gt; constructor argument.
-        /// </summary>
-        public SerializableObjectDictionary(IDictionary dictionary)
-        {
-            ValidationHelper.VerifyObjectArgument(dictionary, "dictionary");
-
-            foreach (DictionaryEntry entry in dictionary)
-                Add((TKey)entry.Key, entry.Value);
-        }
-
         protected SerializableObjectDictionary(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
         }
         #endregion
-
-        /// <summary>
-        /// Returns the value stored under the key, or default(T) when the key is absent.
-        /// </summary>
-        public T Get<T>(TKey key)
-        {
-            object value;
-            if (key == null || !TryGetValue(key, out value) || value == null)
-                return default(T);
-            return (T)value;
-        }
 
         #region IXmlSerializable
         public XmlSchema GetSchema()
@@ -72,22 +48,13 @@ namespace Lorsafen.Utils
         public void ReadXml(XmlReader reader)
         {
             XmlSerializer keySerializer = new XmlSerializer(typeof(TKey));
-
-            bool isEmpty = reader.IsEmptyElement;
-            reader.ReadStartElement();
-            if (isEmpty)
-                return;
-
-            reader.MoveToContent();
-            while (reader.NodeType != XmlNodeType.EndElement && reader.NodeType != XmlNodeType.None)
+            SerialisationHelper.ReadChildren(reader, name =>
             {
-                if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "item")
+                if (name == "item")
                     ReadItem(reader, keySerializer);
                 else
                     reader.Skip();
-                reader.MoveToContent();
-            }
-            reader.ReadEndElement();
+            });
         }
 
         /// <summary>
@@ -134,30 +101,18 @@ namespace Lorsafen.Utils
             bool hasKey = false;
             object value = null;
 
-            bool isEmpty = reader.IsEmptyElement;
-            reader.ReadStartElement("item");
-            if (!isEmpty)
+            SerialisationHelper.ReadChildren(reader, name =>
             {
-                reader.MoveToContent();
-                while (reader.NodeType != XmlNodeType.EndElement && reader.NodeType != XmlNodeType.None)
+                if (name == "key")
                 {
-                    if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "key")
-                    {
-                        key = (TKey)ReadContent(reader, keySerializer);
-                        hasKey = true;
-                    }
-                    else if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "value")
-                    {
-                        value = ReadContent(reader, valueType == null ? null : new XmlSerializer(valueType));
-                    }
-                    else
-                    {
-                        reader.Skip();
-                    }
-                    reader.MoveToContent();
+                    key = (TKey)ReadContent(reader, keySerializer);
+                    hasKey = true;
                 }
-                reader.ReadEndElement();
-            }
+                else if (name == "value")
+                    value = ReadContent(reader, valueType == null ? null : new XmlSerializer(valueType));
+                else
+                    reader.Skip();
+            });
 
             if (!hasKey)
                 throw new XmlException("An item has no key element.");
@@ -170,21 +125,13 @@ namespace Lorsafen.Utils
         /// </summary>
         private static object ReadContent(XmlReader reader, XmlSerializer serializer)
         {
-            bool isEmpty = reader.IsEmptyElement;
-            reader.ReadStartElement();
-            if (isEmpty)
-                return null;
-
             object result = null;
-            reader.MoveToContent();
-            if (reader.NodeType == XmlNodeType.Element)
+            SerialisationHelper.ReadChildren(reader, name =>
             {
                 if (serializer == null)
                     throw new XmlException("An item with a value has no type attribute.");
                 result = serializer.Deserialize(reader);
-                reader.MoveToContent();
-            }
-            reader.ReadEndElement();
+            });
             return result;
         }
         #endregion

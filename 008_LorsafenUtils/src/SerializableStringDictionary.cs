@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Schema;
@@ -26,21 +24,6 @@ namespace Lorsafen.Utils
         {
         }
 
-        /// <summary>
-        /// Copies the entries of a non-generic dictionary, such as the one Spring.NET builds for a
-        /// &lt;dictionary&gt; constructor argument. Keys and values are converted to strings.
-        /// </summary>
-        public SerializableStringDictionary(IDictionary dictionary)
-        {
-            ValidationHelper.VerifyObjectArgument(dictionary, "dictionary");
-
-            foreach (DictionaryEntry entry in dictionary)
-            {
-                string value = entry.Value == null ? null : Convert.ToString(entry.Value, CultureInfo.InvariantCulture);
-                Add(Convert.ToString(entry.Key, CultureInfo.InvariantCulture), value);
-            }
-        }
-
         protected SerializableStringDictionary(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
@@ -59,21 +42,13 @@ namespace Lorsafen.Utils
         /// </summary>
         public void ReadXml(XmlReader reader)
         {
-            bool isEmpty = reader.IsEmptyElement;
-            reader.ReadStartElement();
-            if (isEmpty)
-                return;
-
-            reader.MoveToContent();
-            while (reader.NodeType != XmlNodeType.EndElement && reader.NodeType != XmlNodeType.None)
+            SerialisationHelper.ReadChildren(reader, name =>
             {
-                if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "item")
+                if (name == "item")
                     ReadItem(reader);
                 else
                     reader.Skip();
-                reader.MoveToContent();
-            }
-            reader.ReadEndElement();
+            });
         }
 
         /// <summary>
@@ -98,23 +73,15 @@ namespace Lorsafen.Utils
             string key = null;
             string value = null;
 
-            bool isEmpty = reader.IsEmptyElement;
-            reader.ReadStartElement("item");
-            if (!isEmpty)
+            SerialisationHelper.ReadChildren(reader, name =>
             {
-                reader.MoveToContent();
-                while (reader.NodeType != XmlNodeType.EndElement && reader.NodeType != XmlNodeType.None)
-                {
-                    if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "key")
-                        key = reader.ReadElementContentAsString();
-                    else if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "value")
-                        value = reader.ReadElementContentAsString();
-                    else
-                        reader.Skip();
-                    reader.MoveToContent();
-                }
-                reader.ReadEndElement();
-            }
+                if (name == "key")
+                    key = reader.ReadElementContentAsString();
+                else if (name == "value")
+                    value = reader.ReadElementContentAsString();
+                else
+                    reader.Skip();
+            });
 
             if (key == null)
                 throw new XmlException("An item has no key element.");

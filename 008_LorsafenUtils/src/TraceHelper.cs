@@ -27,11 +27,10 @@ namespace Lorsafen.Utils
         }
 
         /// <summary>
-        /// Labels the instance methods' output with the full name of the owner's type (or of the
-        /// owner itself when it is a Type).
+        /// Labels the instance methods' output with the full name of the owner's type.
         /// </summary>
         public TraceHelper(object ownerClass, TraceSwitch traceSwitch)
-            : this(GetOwnerName(ownerClass), traceSwitch)
+            : this(ownerClass.GetType().FullName, traceSwitch)
         {
         }
         #endregion
@@ -120,15 +119,6 @@ namespace Lorsafen.Utils
         #endregion
 
         #region Private Methods
-        private static string GetOwnerName(object ownerClass)
-        {
-            if (ownerClass == null)
-                return null;
-
-            Type type = ownerClass as Type;
-            return type != null ? type.FullName : ownerClass.GetType().FullName;
-        }
-
         /// <summary>
         /// Formats and writes one line when the switch allows the level; swallows every failure.
         /// </summary>
@@ -150,7 +140,7 @@ namespace Lorsafen.Utils
 
         /// <summary>
         /// Formats the text with the args. Text that is not a valid format string is used as is,
-        /// and args that no placeholder uses are appended, so nothing is lost and nothing throws.
+        /// and args that no placeholder names are appended, so nothing is lost and nothing throws.
         /// </summary>
         private static string FormatMessage(string format, object[] args)
         {
@@ -158,66 +148,23 @@ namespace Lorsafen.Utils
             if (args == null || args.Length == 0)
                 return text;
 
-            bool[] used = new bool[args.Length];
+            string formatted = null;
             try
             {
-                string formatted = string.Format(CultureInfo.InvariantCulture, text, args);
-                MarkUsedArguments(text, used);
-                text = formatted;
+                formatted = string.Format(CultureInfo.InvariantCulture, text, args);
             }
-            catch
+            catch (FormatException)
             {
                 // Stray braces: keep the raw text and append every arg.
             }
 
-            StringBuilder builder = new StringBuilder(text);
+            StringBuilder builder = new StringBuilder(formatted ?? text);
             for (int i = 0; i < args.Length; i++)
             {
-                if (!used[i])
-                    builder.Append(' ').Append(ArgumentText(args[i]));
+                if (formatted == null || text.IndexOf("{" + i, StringComparison.Ordinal) < 0)
+                    builder.Append(' ').Append(Convert.ToString(args[i], CultureInfo.InvariantCulture));
             }
             return builder.ToString();
-        }
-
-        /// <summary>
-        /// Marks the args that the (valid) format string refers to.
-        /// </summary>
-        private static void MarkUsedArguments(string format, bool[] used)
-        {
-            for (int i = 0; i < format.Length; i++)
-            {
-                char c = format[i];
-                if ((c == '{' || c == '}') && i + 1 < format.Length && format[i + 1] == c)
-                {
-                    // Escaped brace.
-                    i++;
-                }
-                else if (c == '{')
-                {
-                    int index = 0;
-                    int j = i + 1;
-                    while (j < format.Length && format[j] >= '0' && format[j] <= '9' && index < used.Length)
-                    {
-                        index = index * 10 + (format[j] - '0');
-                        j++;
-                    }
-                    if (j > i + 1 && index < used.Length)
-                        used[index] = true;
-                    i = j - 1;
-                }
-            }
-        }
-
-        private static string ArgumentText(object arg)
-        {
-            try
-            {
-                return Convert.ToString(arg, CultureInfo.InvariantCulture);
-            }
-            catch
-            {
-                return arg.GetType().FullName;
-            }
         }
         #endregion
     }

@@ -17,11 +17,10 @@ namespace NVelocity.Runtime
 
     /// <summary>
     /// Parses $name, ${name}, $!name, $name.Property (chained), #set($name = value),
-    /// #if(condition)/#else/#end and #foreach($item in $list)/#end. A reference that is not set
-    /// renders as written, or as nothing with "!". Values are references, "text" (whose references
-    /// are rendered), 'text', integers, true and false; a condition is a value, !condition, or two
-    /// values compared as text with == or !=, and holds when its value is neither null nor false.
-    /// A directive alone on its line takes the whole line with it. Any other $ or # is text.
+    /// #if(value)/#else/#end and #foreach($item in value)/#end. A reference that is not set
+    /// renders as written, or as nothing with "!". Values are references and "text" (whose
+    /// references are rendered); #if holds when its value is neither null nor false. A directive
+    /// alone on its line takes the whole line with it. Any other $ or # is text.
     /// </summary>
     internal sealed class TemplateParser
     {
@@ -215,13 +214,13 @@ namespace NVelocity.Runtime
             if (!match.Success)
                 throw Error("#set needs ($name = value)");
             string name = match.Groups[1].Value;
-            Func<IContext, object> value = Condition(match.Groups[2].Value);
+            Func<IContext, object> value = Value(match.Groups[2].Value);
             return (context, writer) => context.Put(name, value(context));
         }
 
         private Node If(string arguments)
         {
-            Func<IContext, object> condition = Condition(arguments);
+            Func<IContext, object> condition = Value(arguments);
             List<Node> then = new List<Node>(), otherwise = new List<Node>();
             string stop = ParseBlock(then);
             if (stop == "else")
@@ -233,8 +232,8 @@ namespace NVelocity.Runtime
         }
 
         /// <summary>
-        /// Renders the body once per item (a dictionary gives its values); a null or a value that is
-        /// no list renders nothing. The name gets its former value back after the loop.
+        /// Renders the body once per item of the list; a value that is no list renders nothing. The
+        /// name gets its former value back after the loop.
         /// </summary>
         private Node Foreach(string arguments)
         {
@@ -242,16 +241,15 @@ namespace NVelocity.Runtime
             if (!match.Success)
                 throw Error("#foreach needs ($item in list)");
             string name = match.Groups[1].Value;
-            Func<IContext, object> items = Condition(match.Groups[2].Value);
+            Func<IContext, object> items = Value(match.Groups[2].Value);
             List<Node> body = new List<Node>();
             if (ParseBlock(body) != "end")
                 throw Error("#foreach without #end");
             Node bodyNode = Sequence(body);
             return (context, writer) =>
             {
-                object value = items(context);
-                IEnumerable list = value is IDictionary ? ((IDictionary)value).Values : value as IEnumerable;
-                if (list == null || value is string)
+                IEnumerable list = items(context) as IEnumerable;
+                if (list == null)
                     return;
                 object former = context.Get(name);
                 foreach (object item in list)
@@ -263,44 +261,9 @@ namespace NVelocity.Runtime
             };
         }
 
-        private Func<IContext, object> Condition(string source)
-        {
-            foreach (string op in new[] { "==", "!=" })
-            {
-                int at = IndexOutsideQuotes(source, op);
-                if (at < 0)
-                    continue;
-                Func<IContext, object> left = Value(source.Substring(0, at)), right = Value(source.Substring(at + 2));
-                bool equal = op == "==";
-                return context => string.Equals(Text(left(context)), Text(right(context))) == equal;
-            }
-            if (source.TrimStart().StartsWith("!"))
-            {
-                Func<IContext, object> negated = Condition(source.TrimStart().Substring(1));
-                return context => !IsTrue(negated(context));
-            }
-            return Value(source);
-        }
-
-        private static int IndexOutsideQuotes(string source, string value)
-        {
-            char quote = '\0';
-            for (int i = 0; i < source.Length; i++)
-            {
-                if (quote != '\0')
-                    quote = source[i] == quote ? '\0' : quote;
-                else if (source[i] == '"' || source[i] == '\'')
-                    quote = source[i];
-                else if (string.CompareOrdinal(source, i, value, 0, value.Length) == 0)
-                    return i;
-            }
-            return -1;
-        }
-
         private Func<IContext, object> Value(string source)
         {
             string s = source.Trim();
-            int number;
             if (s.Length > 1 && s[0] == '"' && s[s.Length - 1] == '"')
             {
                 Node inner = Parse(s.Substring(1, s.Length - 2), logTag);
@@ -311,19 +274,6 @@ namespace NVelocity.Runtime
                     return writer.ToString();
                 };
             }
-            if (s.Length > 1 && s[0] == '\'' && s[s.Length - 1] == '\'')
-            {
-                string literal = s.Substring(1, s.Length - 2);
-                return context => literal;
-            }
-            if (s == "true" || s == "false")
-            {
-                bool flag = s == "true";
-                return context => flag;
-            }
-            if (int.TryParse(s, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out number))
-                return context => number;
-
             TemplateParser reader = new TemplateParser(s, logTag);
             bool silent;
             string[] path = s.StartsWith("$") ? reader.ReadReference(out silent) : null;
@@ -337,26 +287,15 @@ namespace NVelocity.Runtime
             return value != null && !false.Equals(value);
         }
 
-        private static string Text(object value)
-        {
-            return value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
-        }
-
         /// <summary>
-        /// The value of the first name, then of each property after it: a dictionary's entry or a
-        /// public property (of any case); null once a step finds nothing.
+        /// The value of the first name, then of each public property (of any case) after it; null
+        /// once a step finds nothing.
         /// </summary>
         private static object Resolve(IContext context, string[] path)
         {
             object value = context.Get(path[0]);
             for (int i = 1; i < path.Length && value != null; i++)
             {
-                IDictionary dictionary = value as IDictionary;
-                if (dictionary != null)
-                {
-                    value = dictionary.Contains(path[i]) ? dictionary[path[i]] : null;
-                    continue;
-                }
                 PropertyInfo property = value.GetType().GetProperty(path[i], BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
                 value = property == null || property.GetIndexParameters().Length > 0 ? null : property.GetValue(value, null);
             }

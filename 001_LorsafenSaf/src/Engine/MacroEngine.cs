@@ -36,7 +36,6 @@ namespace Lorsafen.Saf.Engine
             XmlObjectFactory factory = new XmlObjectFactory(new FileSystemResource(fileName));
 
             PropertyPlaceholderConfigurer configurer = new PropertyPlaceholderConfigurer();
-            configurer.IgnoreUnresolvablePlaceholders = true;
             configurer.Properties = new NameValueCollection();
             foreach (string key in ctx.ActionProperties.Keys)
                 configurer.Properties.Add(key, Convert.ToString(ctx.ActionProperties[key]));
@@ -73,11 +72,6 @@ namespace Lorsafen.Saf.Engine
             public InstanceRegistration(DynamicVariableResolver resolver)
             {
                 this.resolver = resolver;
-            }
-
-            public object PostProcessBeforeInitialization(object instance, string name)
-            {
-                return instance;
             }
 
             public object PostProcessAfterInitialization(object instance, string objectName)

@@ -8,28 +8,16 @@ namespace Lorsafen.Saf.Engine
     [Serializable]
     public class ValidationError
     {
-        private readonly string propertyName;
-        private readonly string message;
+        private readonly string text;
 
         public ValidationError(string propertyName, string message)
         {
-            this.propertyName = propertyName;
-            this.message = message;
-        }
-
-        public string PropertyName
-        {
-            get { return propertyName; }
-        }
-
-        public string Message
-        {
-            get { return message; }
+            text = propertyName + ": " + message;
         }
 
         public override string ToString()
         {
-            return propertyName + ": " + message;
+            return text;
         }
     }
 }

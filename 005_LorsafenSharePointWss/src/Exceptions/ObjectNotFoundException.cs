@@ -7,24 +7,13 @@ namespace Lorsafen.SharePoint.Wss.Exceptions
     /// </summary>
     public class ObjectNotFoundException : ApplicationException
     {
-        private readonly string objectName;
-
         /// <summary>
         /// Constructor.
         /// </summary>
         /// <param name="message">Exception message.</param>
-        /// <param name="objectName">The kind or name of the object not found.</param>
+        /// <param name="objectName">The kind or name of the object not found; the message names it.</param>
         public ObjectNotFoundException(string message, string objectName) : base(message)
         {
-            this.objectName = objectName;
-        }
-
-        /// <summary>
-        /// Gets the kind or name of the object not found.
-        /// </summary>
-        public string Object
-        {
-            get { return objectName; }
         }
     }
 }

@@ -1,5 +1,4 @@
 using Microsoft.SharePoint;
-using Lorsafen.SharePoint.Wss.Exceptions;
 using Lorsafen.Utils;
 
 namespace Lorsafen.SharePoint.Wss.Webs
@@ -42,17 +41,12 @@ namespace Lorsafen.SharePoint.Wss.Webs
         }
 
         /// <summary>
-        /// Makes a sub-web of parent; a web already at url is deleted first when overwrite is set.
+        /// Makes a sub-web of parent. The caller (CreateWeb) has dealt with a web already at url,
+        /// as overwrite says.
         /// </summary>
         public static SPWeb CreateWeb(SPWeb parent, bool overwrite, string title, string description, string template, string url, uint lcid, bool useUniquePermissions, bool convertIfThere)
         {
             TraceHelper.TraceMethodStart(TraceSwitch, STR_ClassName, "CreateWeb");
-            if (WebExists(parent, url))
-            {
-                if (!overwrite)
-                    throw new ObjectAlreadyExistsException("The web '" + url + "' exists already.");
-                DeleteWeb(parent, url);
-            }
             SPWeb web = parent.Webs.Add(url, title, description, lcid, template, useUniquePermissions, convertIfThere);
             TraceHelper.TraceMethodEnd(TraceSwitch, STR_ClassName, "CreateWeb");
             return web;

@@ -2,21 +2,19 @@
 // which no registry here serves.
 namespace Spring.Collections
 {
-    using System;
     using System.Collections;
 
     /// <summary>
     /// A non-generic set.
     /// </summary>
-    public interface ISet : ICollection
+    public interface ISet
     {
         bool Contains(object item);
 
         /// <summary>Adds the item; false when it was already present.</summary>
         bool Add(object item);
 
-        /// <summary>Removes the item; false when it was not present.</summary>
-        bool Remove(object item);
+        void Remove(object item);
     }
 
     /// <summary>
@@ -39,38 +37,9 @@ namespace Spring.Collections
             return true;
         }
 
-        public bool Remove(object item)
+        public void Remove(object item)
         {
-            int index = items.IndexOf(item);
-            if (index < 0)
-                return false;
-            items.RemoveAt(index);
-            return true;
-        }
-
-        public int Count
-        {
-            get { return items.Count; }
-        }
-
-        public bool IsSynchronized
-        {
-            get { return false; }
-        }
-
-        public object SyncRoot
-        {
-            get { return items.SyncRoot; }
-        }
-
-        public void CopyTo(Array array, int index)
-        {
-            items.CopyTo(array, index);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return items.GetEnumerator();
+            items.Remove(item);
         }
     }
 }

@@ -2,40 +2,27 @@
 // which no registry here serves.
 namespace Spring.Core.IO
 {
-    using System;
     using System.IO;
 
     /// <summary>
-    /// A source of object definitions.
+    /// A file on disk, as a source of object definitions.
     /// </summary>
-    public interface IResource
-    {
-        /// <summary>Text naming the resource, used in error messages.</summary>
-        string Description { get; }
-
-        /// <summary>Opens a new stream on the resource; the caller closes it.</summary>
-        Stream InputStream { get; }
-    }
-
-    /// <summary>
-    /// A file on disk.
-    /// </summary>
-    public class FileSystemResource : IResource
+    public class FileSystemResource
     {
         private readonly string path;
 
         public FileSystemResource(string path)
         {
-            if (path == null)
-                throw new ArgumentNullException("path");
             this.path = Path.GetFullPath(path);
         }
 
+        /// <summary>Text naming the resource, used in error messages.</summary>
         public string Description
         {
             get { return "file [" + path + "]"; }
         }
 
+        /// <summary>Opens a new stream on the file; the caller closes it.</summary>
         public Stream InputStream
         {
             get { return File.OpenRead(path); }

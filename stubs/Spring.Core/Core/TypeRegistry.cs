@@ -17,10 +17,6 @@ namespace Spring.Core.TypeResolution
         /// <summary>Registers (or replaces) an alias for a type.</summary>
         public static void RegisterType(string alias, Type type)
         {
-            if (alias == null || alias.Trim().Length == 0)
-                throw new ArgumentException("The alias must not be empty.", "alias");
-            if (type == null)
-                throw new ArgumentNullException("type");
             lock (aliases)
             {
                 aliases[alias.Trim()] = type;
@@ -43,7 +39,6 @@ namespace Spring.Core.TypeResolution
     internal static class TypeResolver
     {
         private static readonly Dictionary<string, Type> builtins = new Dictionary<string, Type>();
-        private static readonly Dictionary<string, Type> found = new Dictionary<string, Type>();
 
         static TypeResolver()
         {
@@ -75,128 +70,27 @@ namespace Spring.Core.TypeResolution
 
         public static Type TryResolve(string name)
         {
-            if (name == null || name.Trim().Length == 0)
-                return null;
             name = name.Trim();
-
             Type type = TypeRegistry.Lookup(name);
-            if (type != null)
+            if (type != null || builtins.TryGetValue(name, out type))
                 return type;
-            if (builtins.TryGetValue(name, out type))
-                return type;
-            if (name.EndsWith("[]"))
-            {
-                type = TryResolve(name.Substring(0, name.Length - 2));
-                return type != null ? type.MakeArrayType() : null;
-            }
-            if (name.EndsWith("?"))
-            {
-                type = TryResolve(name.Substring(0, name.Length - 1));
-                return type != null && type.IsValueType ? typeof(Nullable<>).MakeGenericType(type) : null;
-            }
-
-            lock (found)
-            {
-                if (found.TryGetValue(name, out type))
-                    return type;
-            }
-            type = FindFullName(name);
-            if (type != null)
-            {
-                lock (found)
-                {
-                    found[name] = type;
-                }
-            }
-            return type;
-        }
-
-        private static Type FindFullName(string name)
-        {
-            Type type = SafeGetType(name);
-            if (type != null)
-                return type;
-
-            // "Name, Assembly" that was not found as written: look for the bare name.
-            int comma = TopLevelIndexOf(name, ',', 0);
-            if (comma >= 0)
-                return TryResolve(name.Substring(0, comma));
-
-            // Generic names such as "Ns.Gen`1[[Arg]]" whose arguments live in other assemblies.
-            int bracket = name.IndexOf('[');
-            if (bracket > 0 && name.IndexOf('`') >= 0 && name.IndexOf('`') < bracket && name.EndsWith("]"))
-                return ResolveGeneric(name.Substring(0, bracket), name.Substring(bracket + 1, name.Length - bracket - 2));
-
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                try
-                {
-                    type = assembly.GetType(name, false);
-                }
-                catch (Exception)
-                {
-                    type = null;
-                }
-                if (type != null)
-                    return type;
-            }
-            return null;
-        }
-
-        private static Type ResolveGeneric(string baseName, string argumentList)
-        {
-            Type definition = TryResolve(baseName);
-            if (definition == null || !definition.IsGenericTypeDefinition)
-                return null;
-
-            List<Type> arguments = new List<Type>();
-            int start = 0;
-            while (start <= argumentList.Length)
-            {
-                int comma = TopLevelIndexOf(argumentList, ',', start);
-                int end = comma < 0 ? argumentList.Length : comma;
-                string argument = argumentList.Substring(start, end - start).Trim();
-                if (argument.StartsWith("[") && argument.EndsWith("]"))
-                    argument = argument.Substring(1, argument.Length - 2);
-                Type type = TryResolve(argument);
-                if (type == null)
-                    return null;
-                arguments.Add(type);
-                if (comma < 0)
-                    break;
-                start = comma + 1;
-            }
-            if (arguments.Count != definition.GetGenericArguments().Length)
-                return null;
-            return definition.MakeGenericType(arguments.ToArray());
-        }
-
-        private static int TopLevelIndexOf(string text, char wanted, int start)
-        {
-            int depth = 0;
-            for (int i = start; i < text.Length; i++)
-            {
-                char c = text[i];
-                if (c == '[')
-                    depth++;
-                else if (c == ']')
-                    depth--;
-                else if (c == wanted && depth == 0)
-                    return i;
-            }
-            return -1;
-        }
-
-        private static Type SafeGetType(string name)
-        {
             try
             {
-                return Type.GetType(name, false);
+                type = Type.GetType(name, false);
+                if (type != null)
+                    return type;
+                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    type = assembly.GetType(name, false);
+                    if (type != null)
+                        return type;
+                }
             }
             catch (Exception)
             {
-                return null;
+                // A name that is no valid type name names no type.
             }
+            return null;
         }
     }
 }

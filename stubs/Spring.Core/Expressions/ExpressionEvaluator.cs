@@ -14,17 +14,16 @@ namespace Spring.Expressions
 
     /// <summary>
     /// Evaluates a small expression language: string literals in single quotes ('' escapes a
-    /// quote), integer, decimal, boolean and null literals, static members of a type named by a
-    /// registered alias or its full name (Type.Member, Type.Method(args)), property paths on the
-    /// root object, and members of the values those yield.
+    /// quote), integer, boolean and null literals, static members of a type named by a
+    /// registered alias or its full name (Type.Member, Type.Method(args)), and members of the
+    /// values those yield.
     /// </summary>
     public static class ExpressionEvaluator
     {
+        /// <summary>The root object is not read: the expressions name no member of one.</summary>
         public static object GetValue(object root, string expression)
         {
-            if (expression == null)
-                throw new ArgumentNullException("expression");
-            return new Parser(expression, root).Evaluate();
+            return new Parser(expression).Evaluate();
         }
 
         /// <summary>A type named in the expression, whose static members come next.</summary>
@@ -41,13 +40,11 @@ namespace Spring.Expressions
         private sealed class Parser
         {
             private readonly string text;
-            private readonly object root;
             private int pos;
 
-            public Parser(string text, object root)
+            public Parser(string text)
             {
                 this.text = text;
-                this.root = root;
             }
 
             public object Evaluate()
@@ -96,12 +93,6 @@ namespace Spring.Expressions
                 if (lower == "null")
                     return null;
 
-                if (root != null && HasMember(root.GetType(), first))
-                {
-                    SkipWhitespace();
-                    return AccessMember(root, first);
-                }
-
                 // The longest dotted prefix that names a type; a segment followed by '(' is a
                 // method name and cannot be part of it.
                 List<string> segments = new List<string>();
@@ -127,10 +118,10 @@ namespace Spring.Expressions
                     }
                 }
                 pos = start;
-                throw Error("unknown identifier '" + first + "': it is neither a registered type alias"
-                    + (root != null ? ", a type name nor a member of the root object" : " nor a type name"));
+                throw Error("unknown identifier '" + first + "': it is neither a registered type alias nor a type name");
             }
 
+            /// <summary>A static member of the type the target names, or a member of a value.</summary>
             private object AccessMember(object target, string member)
             {
                 StaticTarget staticTarget = target as StaticTarget;
@@ -144,11 +135,9 @@ namespace Spring.Expressions
                 if (Peek() == '(')
                     return Invoke(type, instance, member, ParseArguments(), flags);
 
-                foreach (PropertyInfo property in type.GetProperties(flags))
-                {
-                    if (property.Name == member && property.GetIndexParameters().Length == 0 && property.CanRead)
-                        return property.GetValue(instance, null);
-                }
+                PropertyInfo property = type.GetProperty(member, flags);
+                if (property != null && property.CanRead)
+                    return property.GetValue(instance, null);
                 FieldInfo field = type.GetField(member, flags);
                 if (field != null)
                     return field.GetValue(instance);
@@ -253,23 +242,10 @@ namespace Spring.Expressions
 
             private object ReadNumber()
             {
-                int start = pos;
-                if (text[pos] == '-')
-                    pos++;
+                int start = pos++;
                 while (pos < text.Length && char.IsDigit(text[pos]))
                     pos++;
-                if (pos + 1 < text.Length && text[pos] == '.' && char.IsDigit(text[pos + 1]))
-                {
-                    pos++;
-                    while (pos < text.Length && char.IsDigit(text[pos]))
-                        pos++;
-                    return double.Parse(text.Substring(start, pos - start), CultureInfo.InvariantCulture);
-                }
-                string digits = text.Substring(start, pos - start);
-                int small;
-                if (int.TryParse(digits, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out small))
-                    return small;
-                return long.Parse(digits, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
+                return int.Parse(text.Substring(start, pos - start), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
             }
 
             private string ReadIdentifier()
@@ -280,11 +256,6 @@ namespace Spring.Expressions
                 while (pos < text.Length && (char.IsLetterOrDigit(text[pos]) || text[pos] == '_'))
                     pos++;
                 return text.Substring(start, pos - start);
-            }
-
-            private static bool HasMember(Type type, string name)
-            {
-                return type.GetMember(name, BindingFlags.Public | BindingFlags.Instance).Length > 0;
             }
 
             private static bool IsIdentifierStart(char c)

@@ -3,7 +3,6 @@
 namespace Spring.Objects.Factory.Config
 {
     using System;
-    using System.Collections;
     using System.Collections.Generic;
 
     /// <summary>
@@ -13,20 +12,14 @@ namespace Spring.Objects.Factory.Config
     /// </summary>
     public interface IObjectDefinition
     {
-        /// <summary>The type named by ObjectTypeName, resolved now.</summary>
+        /// <summary>The type named in the definition, resolved now.</summary>
         Type ObjectType { get; }
-
-        string ObjectTypeName { get; }
 
         string ResourceDescription { get; }
 
         MutablePropertyValues PropertyValues { get; }
 
         ConstructorArgumentValues ConstructorArgumentValues { get; }
-
-        bool IsLazyInit { get; }
-
-        bool IsSingleton { get; }
     }
 
     /// <summary>
@@ -38,8 +31,6 @@ namespace Spring.Objects.Factory.Config
 
         public PropertyValue(string name, object value)
         {
-            if (name == null)
-                throw new ArgumentNullException("name");
             this.name = name;
             Value = value;
         }
@@ -55,7 +46,7 @@ namespace Spring.Objects.Factory.Config
     /// <summary>
     /// The property assignments of a definition, in document order.
     /// </summary>
-    public class MutablePropertyValues : IEnumerable
+    public class MutablePropertyValues
     {
         private readonly List<PropertyValue> values = new List<PropertyValue>();
 
@@ -64,25 +55,9 @@ namespace Spring.Objects.Factory.Config
             get { return values.ToArray(); }
         }
 
-        /// <summary>The assignment of the named property, or null.</summary>
-        public PropertyValue GetPropertyValue(string name)
-        {
-            foreach (PropertyValue value in values)
-            {
-                if (value.Name == name)
-                    return value;
-            }
-            return null;
-        }
-
-        /// <summary>Adds an assignment, replacing an earlier one of the same property.</summary>
         public void Add(string name, object value)
         {
-            PropertyValue existing = GetPropertyValue(name);
-            if (existing != null)
-                existing.Value = value;
-            else
-                values.Add(new PropertyValue(name, value));
+            values.Add(new PropertyValue(name, value));
         }
 
         /// <summary>Removes the assignment of the named property, if there is one.</summary>
@@ -90,20 +65,14 @@ namespace Spring.Objects.Factory.Config
         {
             values.RemoveAll(value => value.Name == name);
         }
-
-        public IEnumerator GetEnumerator()
-        {
-            return values.GetEnumerator();
-        }
     }
 
     /// <summary>
-    /// The constructor arguments of a definition: by index, by parameter name, and unnamed
-    /// ones matched by position.
+    /// The constructor arguments of a definition: by parameter name, and unnamed ones matched
+    /// by position.
     /// </summary>
     public class ConstructorArgumentValues
     {
-        private readonly SortedDictionary<int, ValueHolder> indexed = new SortedDictionary<int, ValueHolder>();
         private readonly Dictionary<string, ValueHolder> named = new Dictionary<string, ValueHolder>();
         private readonly List<ValueHolder> generic = new List<ValueHolder>();
 
@@ -118,11 +87,6 @@ namespace Spring.Objects.Factory.Config
             public object Value { get; set; }
         }
 
-        public IDictionary<int, ValueHolder> IndexedArgumentValues
-        {
-            get { return indexed; }
-        }
-
         public IDictionary<string, ValueHolder> NamedArgumentValues
         {
             get { return named; }
@@ -135,12 +99,7 @@ namespace Spring.Objects.Factory.Config
 
         public int ArgumentCount
         {
-            get { return indexed.Count + named.Count + generic.Count; }
-        }
-
-        public void AddIndexedArgumentValue(int index, object value)
-        {
-            indexed[index] = new ValueHolder(value);
+            get { return named.Count + generic.Count; }
         }
 
         public void AddNamedArgumentValue(string name, object value)

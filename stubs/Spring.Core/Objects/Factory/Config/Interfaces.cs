@@ -16,13 +16,11 @@ namespace Spring.Objects.Factory.Config
     /// </summary>
     public interface IObjectPostProcessor
     {
-        object PostProcessBeforeInitialization(object instance, string name);
-
         object PostProcessAfterInitialization(object instance, string objectName);
     }
 
     /// <summary>
-    /// A factory whose definitions can be listed and whose object creation can be extended.
+    /// A factory whose definitions can be listed.
     /// </summary>
     public interface IConfigurableListableObjectFactory
     {
@@ -30,11 +28,5 @@ namespace Spring.Objects.Factory.Config
         string[] GetObjectDefinitionNames();
 
         IObjectDefinition GetObjectDefinition(string name);
-
-        bool ContainsObjectDefinition(string name);
-
-        object GetObject(string name);
-
-        void AddObjectPostProcessor(IObjectPostProcessor objectPostProcessor);
     }
 }

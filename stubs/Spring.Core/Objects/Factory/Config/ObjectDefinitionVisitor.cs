@@ -2,12 +2,11 @@
 // which no registry here serves.
 namespace Spring.Objects.Factory.Config
 {
-    using System;
     using System.Collections.Generic;
 
     /// <summary>
     /// Walks the values of a definition (properties, constructor arguments, and what lists,
-    /// dictionaries and inner objects hold), replacing each by what ResolveValue returns.
+    /// dictionary entries and inner objects hold), replacing each by what ResolveValue returns.
     /// </summary>
     public class ObjectDefinitionVisitor
     {
@@ -17,12 +16,11 @@ namespace Spring.Objects.Factory.Config
 
         public virtual void VisitObjectDefinition(IObjectDefinition definition)
         {
-            if (definition == null)
-                throw new ArgumentNullException("definition");
             ConstructorArgumentValues arguments = definition.ConstructorArgumentValues;
-            VisitIndexedArgumentValues(arguments.IndexedArgumentValues);
-            VisitNamedArgumentValues(arguments.NamedArgumentValues);
-            VisitGenericArgumentValues(arguments.GenericArgumentValues);
+            List<ConstructorArgumentValues.ValueHolder> holders = new List<ConstructorArgumentValues.ValueHolder>(arguments.NamedArgumentValues.Values);
+            holders.AddRange(arguments.GenericArgumentValues);
+            foreach (ConstructorArgumentValues.ValueHolder holder in holders)
+                holder.Value = ResolveValue(holder.Value);
             VisitPropertyValues(definition.PropertyValues);
         }
 
@@ -30,24 +28,6 @@ namespace Spring.Objects.Factory.Config
         {
             foreach (PropertyValue pv in pvs.PropertyValues)
                 pv.Value = ResolveValue(pv.Value);
-        }
-
-        protected virtual void VisitIndexedArgumentValues(IDictionary<int, ConstructorArgumentValues.ValueHolder> ias)
-        {
-            foreach (ConstructorArgumentValues.ValueHolder holder in ias.Values)
-                holder.Value = ResolveValue(holder.Value);
-        }
-
-        protected virtual void VisitNamedArgumentValues(IDictionary<string, ConstructorArgumentValues.ValueHolder> nas)
-        {
-            foreach (ConstructorArgumentValues.ValueHolder holder in nas.Values)
-                holder.Value = ResolveValue(holder.Value);
-        }
-
-        protected virtual void VisitGenericArgumentValues(IList<ConstructorArgumentValues.ValueHolder> gas)
-        {
-            foreach (ConstructorArgumentValues.ValueHolder holder in gas)
-                holder.Value = ResolveValue(holder.Value);
         }
 
         /// <summary>Returns the value to store in place of the given one.</summary>
@@ -88,22 +68,8 @@ namespace Spring.Objects.Factory.Config
             ManagedDictionary dictionary = value as ManagedDictionary;
             if (dictionary != null)
             {
-                object[] keys = new object[dictionary.Count];
-                dictionary.Keys.CopyTo(keys, 0);
-                for (int i = 0; i < keys.Length; i++)
-                {
-                    object key = ResolveValue(keys[i]);
-                    object item = ResolveValue(dictionary[i]);
-                    if (Equals(key, keys[i]))
-                    {
-                        dictionary[i] = item;
-                    }
-                    else
-                    {
-                        dictionary.RemoveAt(i);
-                        dictionary.Insert(i, key, item);
-                    }
-                }
+                for (int i = 0; i < dictionary.Count; i++)
+                    dictionary[i] = ResolveValue(dictionary[i]);
                 return dictionary;
             }
             return value;

@@ -2,7 +2,6 @@
 // which no registry here serves.
 namespace Spring.Objects.Factory.Config
 {
-    using System;
     using System.Collections;
     using System.Collections.Specialized;
 
@@ -17,25 +16,18 @@ namespace Spring.Objects.Factory.Config
 
         public string Value { get; set; }
 
-        public string TargetTypeName { get; set; }
+        public string TargetTypeName { get; private set; }
     }
 
     /// <summary>A ref to another top-level object of the factory.</summary>
     public class RuntimeObjectReference
     {
-        private readonly string objectName;
-
         public RuntimeObjectReference(string objectName)
         {
-            if (objectName == null)
-                throw new ArgumentNullException("objectName");
-            this.objectName = objectName;
+            ObjectName = objectName;
         }
 
-        public string ObjectName
-        {
-            get { return objectName; }
-        }
+        public string ObjectName { get; private set; }
     }
 
     /// <summary>A &lt;list&gt;; its items are value holders. ElementTypeName may be null.</summary>
@@ -52,26 +44,15 @@ namespace Spring.Objects.Factory.Config
     /// <summary>An inner &lt;object&gt; and the name it is created and post-processed under.</summary>
     public class ObjectDefinitionHolder
     {
-        private readonly IObjectDefinition objectDefinition;
-        private readonly string objectName;
-
         public ObjectDefinitionHolder(IObjectDefinition objectDefinition, string objectName)
         {
-            if (objectDefinition == null)
-                throw new ArgumentNullException("objectDefinition");
-            this.objectDefinition = objectDefinition;
-            this.objectName = objectName;
+            ObjectDefinition = objectDefinition;
+            ObjectName = objectName;
         }
 
-        public IObjectDefinition ObjectDefinition
-        {
-            get { return objectDefinition; }
-        }
+        public IObjectDefinition ObjectDefinition { get; private set; }
 
-        public string ObjectName
-        {
-            get { return objectName; }
-        }
+        public string ObjectName { get; private set; }
     }
 
     /// <summary>An expression="..." value, evaluated when the object is created.</summary>

@@ -14,28 +14,19 @@ namespace Spring.Objects.Factory.Support
     {
         private readonly string objectTypeName;
         private readonly string resourceDescription;
-        private readonly bool isLazyInit;
         private readonly MutablePropertyValues propertyValues = new MutablePropertyValues();
         private readonly ConstructorArgumentValues constructorArgumentValues = new ConstructorArgumentValues();
 
-        public RootObjectDefinition(string objectTypeName, string resourceDescription, bool isLazyInit)
+        public RootObjectDefinition(string objectTypeName, string resourceDescription)
         {
-            if (objectTypeName == null)
-                throw new ArgumentNullException("objectTypeName");
             this.objectTypeName = objectTypeName;
             this.resourceDescription = resourceDescription;
-            this.isLazyInit = isLazyInit;
         }
 
         /// <summary>Resolved on each read, so an alias registered after loading is honoured.</summary>
         public Type ObjectType
         {
             get { return TypeResolver.Resolve(objectTypeName); }
-        }
-
-        public string ObjectTypeName
-        {
-            get { return objectTypeName; }
         }
 
         public string ResourceDescription
@@ -51,16 +42,6 @@ namespace Spring.Objects.Factory.Support
         public ConstructorArgumentValues ConstructorArgumentValues
         {
             get { return constructorArgumentValues; }
-        }
-
-        public bool IsLazyInit
-        {
-            get { return isLazyInit; }
-        }
-
-        public bool IsSingleton
-        {
-            get { return true; }
         }
     }
 }

@@ -10,7 +10,6 @@ namespace Spring.Objects.Factory.Xml
     using System.Reflection;
     using System.Xml;
 
-    using Spring.Core;
     using Spring.Core.IO;
     using Spring.Core.TypeResolution;
     using Spring.Expressions;
@@ -20,27 +19,22 @@ namespace Spring.Objects.Factory.Xml
 
     /// <summary>
     /// Reads &lt;objects&gt; definitions from a resource when constructed and creates the objects
-    /// on first request. Every top-level object is a singleton; an inner object is created anew
-    /// with the object that holds it.
+    /// on first request, so every object is lazy-init whatever its lazy-init attribute says. Every
+    /// top-level object is a singleton; an inner object is created anew with the object that holds it.
     /// </summary>
     public class XmlObjectFactory : IConfigurableListableObjectFactory
     {
         private const string SpringNamespace = "http://www.springframework.net";
 
-        private readonly IResource resource;
+        private readonly FileSystemResource resource;
         private readonly List<string> names = new List<string>();
         private readonly Dictionary<string, IObjectDefinition> definitions = new Dictionary<string, IObjectDefinition>();
         private readonly Dictionary<string, object> singletons = new Dictionary<string, object>();
-        private readonly List<string> inCreation = new List<string>();
         private readonly List<IObjectPostProcessor> postProcessors = new List<IObjectPostProcessor>();
-        private readonly object sync = new object();
-        private bool defaultLazyInit;
         private int innerCounter;
 
-        public XmlObjectFactory(IResource resource)
+        public XmlObjectFactory(FileSystemResource resource)
         {
-            if (resource == null)
-                throw new ArgumentNullException("resource");
             this.resource = resource;
             Load();
         }
@@ -53,67 +47,24 @@ namespace Spring.Objects.Factory.Xml
         public IObjectDefinition GetObjectDefinition(string name)
         {
             IObjectDefinition definition;
-            if (name == null || !definitions.TryGetValue(name, out definition))
-                throw new NoSuchObjectDefinitionException(name, NotFoundDetail());
+            if (!definitions.TryGetValue(name, out definition))
+                throw new NoSuchObjectDefinitionException(name,
+                    "the factory read from " + resource.Description + " holds no definition of that name");
             return definition;
         }
 
-        public bool ContainsObjectDefinition(string name)
-        {
-            return name != null && definitions.ContainsKey(name);
-        }
-
-        /// <summary>Post-processors run in IOrdered order; the others after them, as added.</summary>
+        /// <summary>Post-processors run in the order they were added.</summary>
         public void AddObjectPostProcessor(IObjectPostProcessor objectPostProcessor)
         {
-            if (objectPostProcessor == null)
-                throw new ArgumentNullException("objectPostProcessor");
-            lock (sync)
-            {
-                int order = OrderOf(objectPostProcessor);
-                int index = postProcessors.Count;
-                while (index > 0 && OrderOf(postProcessors[index - 1]) > order)
-                    index--;
-                postProcessors.Insert(index, objectPostProcessor);
-            }
+            postProcessors.Add(objectPostProcessor);
         }
 
         public object GetObject(string name)
         {
-            if (name == null)
-                throw new ArgumentNullException("name");
-            lock (sync)
-            {
-                object instance;
-                if (singletons.TryGetValue(name, out instance))
-                    return instance;
-                IObjectDefinition definition = GetObjectDefinition(name);
-                if (inCreation.Contains(name))
-                    throw new ObjectsException("Error creating object '" + name + "' defined in " + definition.ResourceDescription
-                        + ": circular reference (" + string.Join(" -> ", inCreation.ToArray()) + " -> " + name + ").");
-                inCreation.Add(name);
-                try
-                {
-                    instance = CreateObject(definition, name);
-                }
-                finally
-                {
-                    inCreation.Remove(name);
-                }
-                singletons[name] = instance;
-                return instance;
-            }
-        }
-
-        private static int OrderOf(IObjectPostProcessor postProcessor)
-        {
-            IOrdered ordered = postProcessor as IOrdered;
-            return ordered != null ? ordered.Order : int.MaxValue;
-        }
-
-        private string NotFoundDetail()
-        {
-            return "the factory read from " + resource.Description + " holds no definition of that name";
+            object instance;
+            if (!singletons.TryGetValue(name, out instance))
+                singletons[name] = instance = CreateObject(GetObjectDefinition(name), name);
+            return instance;
         }
 
         #region Creation
@@ -122,14 +73,11 @@ namespace Spring.Objects.Factory.Xml
         {
             try
             {
-                object instance = Instantiate(definition, name);
+                object instance = Instantiate(definition);
                 ObjectWrapper wrapper = new ObjectWrapper(instance);
                 foreach (PropertyValue pv in definition.PropertyValues.PropertyValues)
                     wrapper.SetPropertyValue(pv.Name, ResolveValue(pv.Value));
-                IObjectPostProcessor[] processors = postProcessors.ToArray();
-                foreach (IObjectPostProcessor processor in processors)
-                    instance = processor.PostProcessBeforeInitialization(instance, name) ?? instance;
-                foreach (IObjectPostProcessor processor in processors)
+                foreach (IObjectPostProcessor processor in postProcessors)
                     instance = processor.PostProcessAfterInitialization(instance, name) ?? instance;
                 return instance;
             }
@@ -141,7 +89,11 @@ namespace Spring.Objects.Factory.Xml
             }
         }
 
-        private object Instantiate(IObjectDefinition definition, string name)
+        /// <summary>
+        /// Calls the first public constructor whose parameters take the arguments: named ones by
+        /// parameter name, the others in order into the parameters left.
+        /// </summary>
+        private object Instantiate(IObjectDefinition definition)
         {
             Type type = definition.ObjectType;
             ConstructorArgumentValues arguments = definition.ConstructorArgumentValues;
@@ -149,86 +101,38 @@ namespace Spring.Objects.Factory.Xml
             if (count == 0)
                 return Activator.CreateInstance(type);
 
-            List<KeyValuePair<int, object>> indexed = new List<KeyValuePair<int, object>>();
-            foreach (KeyValuePair<int, ConstructorArgumentValues.ValueHolder> entry in arguments.IndexedArgumentValues)
-                indexed.Add(new KeyValuePair<int, object>(entry.Key, ResolveValue(entry.Value.Value)));
-            List<KeyValuePair<string, object>> named = new List<KeyValuePair<string, object>>();
+            Dictionary<string, object> named = new Dictionary<string, object>();
             foreach (KeyValuePair<string, ConstructorArgumentValues.ValueHolder> entry in arguments.NamedArgumentValues)
-                named.Add(new KeyValuePair<string, object>(entry.Key, ResolveValue(entry.Value.Value)));
+                named.Add(entry.Key, ResolveValue(entry.Value.Value));
             List<object> generic = new List<object>();
             foreach (ConstructorArgumentValues.ValueHolder holder in arguments.GenericArgumentValues)
                 generic.Add(ResolveValue(holder.Value));
 
-            ConstructorInfo best = null;
-            object[] bestValues = null;
-            int bestScore = -1;
-            List<string> mismatches = new List<string>();
             foreach (ConstructorInfo constructor in type.GetConstructors())
             {
                 ParameterInfo[] parameters = constructor.GetParameters();
                 if (parameters.Length != count)
                     continue;
                 object[] values = new object[count];
-                bool[] filled = new bool[count];
-                int score = 0;
                 try
                 {
-                    foreach (KeyValuePair<string, object> entry in named)
-                        score += Fill(parameters, values, filled, IndexOfParameter(parameters, entry.Key), entry.Value, "named '" + entry.Key + "'");
-                    foreach (KeyValuePair<int, object> entry in indexed)
-                        score += Fill(parameters, values, filled, entry.Key, entry.Value, "at index " + entry.Key);
                     int next = 0;
-                    foreach (object value in generic)
+                    foreach (ParameterInfo parameter in parameters)
                     {
-                        while (next < count && filled[next])
-                            next++;
-                        score += Fill(parameters, values, filled, next, value, "at position " + next);
+                        object value;
+                        if (!named.TryGetValue(parameter.Name, out value))
+                            value = generic[next++];
+                        values[parameter.Position] = TypeConversion.Convert(value, parameter.ParameterType);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    mismatches.Add(constructor + ": " + ex.Message);
                     continue;
                 }
-                if (score > bestScore)
-                {
-                    best = constructor;
-                    bestValues = values;
-                    bestScore = score;
-                }
+                return constructor.Invoke(values);
             }
-            if (best == null)
-                throw new ObjectsException("No public constructor of '" + type.FullName + "' takes the " + count
-                    + " constructor argument(s) given" + (mismatches.Count > 0 ? " (" + string.Join("; ", mismatches.ToArray()) + ")" : "") + ".");
-            return best.Invoke(bestValues);
-        }
-
-        /// <summary>Converts one argument into its slot; returns 1 when no conversion was needed.</summary>
-        private static int Fill(ParameterInfo[] parameters, object[] values, bool[] filled, int index, object value, string what)
-        {
-            if (index < 0 || index >= parameters.Length)
-                throw new InvalidOperationException("no parameter " + what);
-            if (filled[index])
-                throw new InvalidOperationException("parameter '" + parameters[index].Name + "' is given twice");
-            Type type = parameters[index].ParameterType;
-            values[index] = TypeConversion.Convert(value, type);
-            filled[index] = true;
-            return value == null || type.IsInstanceOfType(value) ? 1 : 0;
-        }
-
-        private static int IndexOfParameter(ParameterInfo[] parameters, string name)
-        {
-            for (int i = 0; i < parameters.Length; i++)
-            {
-                if (parameters[i].Name == name)
-                    return i;
-            }
-            for (int i = 0; i < parameters.Length; i++)
-            {
-                if (string.Equals(parameters[i].Name, name, StringComparison.OrdinalIgnoreCase))
-                    return i;
-            }
-            return -1;
+            throw new ObjectsException("No public constructor of '" + type.FullName + "' takes the " + count
+                + " constructor argument(s) given.");
         }
 
         /// <summary>Turns a value as written in a definition into the object it stands for.</summary>
@@ -236,9 +140,7 @@ namespace Spring.Objects.Factory.Xml
         {
             TypedStringValue typed = value as TypedStringValue;
             if (typed != null)
-                return string.IsNullOrEmpty(typed.TargetTypeName)
-                    ? typed.Value
-                    : TypeConversion.Convert(typed.Value, TypeResolver.Resolve(typed.TargetTypeName));
+                return TypeConversion.Convert(typed.Value, TypeResolver.Resolve(typed.TargetTypeName));
 
             RuntimeObjectReference reference = value as RuntimeObjectReference;
             if (reference != null)
@@ -269,7 +171,7 @@ namespace Spring.Objects.Factory.Xml
             {
                 OrderedDictionary result = new OrderedDictionary();
                 foreach (DictionaryEntry entry in dictionary)
-                    result.Add(ResolveValue(entry.Key), ResolveValue(entry.Value));
+                    result.Add(entry.Key, ResolveValue(entry.Value));
                 return result;
             }
             return value;
@@ -282,22 +184,14 @@ namespace Spring.Objects.Factory.Xml
         private void Load()
         {
             XmlDocument document = new XmlDocument();
-            try
+            using (Stream stream = resource.InputStream)
             {
-                using (Stream stream = resource.InputStream)
-                {
-                    document.Load(stream);
-                }
-            }
-            catch (XmlException ex)
-            {
-                throw new ObjectDefinitionStoreException(resource.Description, "", "the XML is not well-formed: " + ex.Message);
+                document.Load(stream);
             }
 
             XmlElement root = document.DocumentElement;
             if (!Is(root, "objects"))
                 throw new ObjectDefinitionStoreException(resource.Description, root.Name, "the root element must be <objects>");
-            defaultLazyInit = Attribute(root, "default-lazy-init") == "true";
 
             foreach (XmlElement element in ChildElements(root))
             {
@@ -317,9 +211,7 @@ namespace Spring.Objects.Factory.Xml
             string typeName = Attribute(element, "type");
             if (typeName == null)
                 throw Error(name, "<object> has no 'type' attribute");
-            string lazy = Attribute(element, "lazy-init");
-            bool isLazy = lazy == null || lazy == "default" ? defaultLazyInit : lazy == "true";
-            RootObjectDefinition definition = new RootObjectDefinition(typeName, resource.Description, isLazy);
+            RootObjectDefinition definition = new RootObjectDefinition(typeName, resource.Description);
 
             foreach (XmlElement child in ChildElements(element))
             {
@@ -327,16 +219,10 @@ namespace Spring.Objects.Factory.Xml
                 {
                     object value = ParseValueSpec(child, name);
                     string argumentName = Attribute(child, "name");
-                    string index = Attribute(child, "index");
-                    int position;
                     if (argumentName != null)
                         definition.ConstructorArgumentValues.AddNamedArgumentValue(argumentName, value);
-                    else if (index == null)
-                        definition.ConstructorArgumentValues.AddGenericArgumentValue(value);
-                    else if (int.TryParse(index, out position) && position >= 0)
-                        definition.ConstructorArgumentValues.AddIndexedArgumentValue(position, value);
                     else
-                        throw Error(name, "<constructor-arg index=\"" + index + "\"> is not a valid index");
+                        definition.ConstructorArgumentValues.AddGenericArgumentValue(value);
                 }
                 else if (Is(child, "property"))
                 {
@@ -382,13 +268,6 @@ namespace Spring.Objects.Factory.Xml
             {
                 string type = Attribute(element, "type");
                 return type != null ? (object)new TypedStringValue(element.InnerText, type) : element.InnerText;
-            }
-            if (Is(element, "ref"))
-            {
-                string target = Attribute(element, "object");
-                if (target == null)
-                    throw Error(ownerName, "<ref> has no 'object' attribute");
-                return new RuntimeObjectReference(target);
             }
             if (Is(element, "list"))
             {
@@ -440,14 +319,13 @@ namespace Spring.Objects.Factory.Xml
                 && (element.NamespaceURI == SpringNamespace || element.NamespaceURI.Length == 0);
         }
 
-        /// <summary>Child elements, leaving out &lt;description&gt;.</summary>
         private static List<XmlElement> ChildElements(XmlElement element)
         {
             List<XmlElement> result = new List<XmlElement>();
             foreach (XmlNode node in element.ChildNodes)
             {
                 XmlElement child = node as XmlElement;
-                if (child != null && !Is(child, "description"))
+                if (child != null)
                     result.Add(child);
             }
             return result;
