@@ -84,8 +84,10 @@ namespace Lorsafen.Saf.Agent.Tests
             DiskFile("a.txt", "two");
             Assert.AreEqual(ProcessStatus.Error, Run(url, ProcessMode.Do, add));
             Assert.AreEqual("one", Text(GetFile(url, "Shared Documents/a.txt")));
-            Assert.AreEqual(ProcessStatus.Success, Run(url, ProcessMode.Do, add.Replace("</object></list>",
-                "<property name=\"RemoveFileIfExist\" value=\"true\"/></object></list>")));
+            string replace = add.Replace("</object></list>", "<property name=\"RemoveFileIfExist\" value=\"true\"/></object></list>");
+            Assert.AreEqual(ProcessStatus.Error, Run(url, ProcessMode.Do, replace.Replace(Folder, Folder + "-missing")));
+            Assert.AreEqual("one", Text(GetFile(url, "Shared Documents/a.txt")));
+            Assert.AreEqual(ProcessStatus.Success, Run(url, ProcessMode.Do, replace));
             Assert.AreEqual("two", Text(GetFile(url, "Shared Documents/a.txt")));
 
             Assert.AreEqual(ProcessStatus.Success, Run(url, ProcessMode.Undo, add));

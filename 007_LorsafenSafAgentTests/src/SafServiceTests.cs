@@ -79,9 +79,11 @@ namespace Lorsafen.Saf.Agent.Tests
 
             doc.Load(FeaturesUrl + @"WSS.Web.CreateWeb\Macro.xml");
             
-            saf.RunMacro(@"http://localhost:3322", Engine.ProcessMode.Do, doc.OuterXml);
-   
-           
+            Engine.Report.MacroReport report = saf.RunMacro(@"http://localhost:3322", Engine.ProcessMode.Do, doc.OuterXml);
+
+            // The feature macro makes the web TeamSite under the context URL's web.
+            Assert.AreEqual(Engine.ProcessStatus.Success, report.Status);
+            Assert.IsNotNull(new Microsoft.SharePoint.SPSite(@"http://localhost:3322").RootWeb.Webs["TeamSite"]);
         }
 
         [TestMethod()]

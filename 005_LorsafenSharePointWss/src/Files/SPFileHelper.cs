@@ -16,23 +16,22 @@ namespace Lorsafen.SharePoint.Wss.Files
 
         /// <summary>
         /// Uploads the disk file fileDirectory/fileName into the folder; an existing file of that
-        /// name is deleted first when removeFileIfExist is set, else nothing is added. Returns the
+        /// name is replaced when removeFileIfExist is set, else nothing is added. The disk file is
+        /// read first, so a failed read leaves the existing file in place. Returns the
         /// new file's URL relative to the web, or null when nothing was added.
         /// </summary>
         public static string AddFileToList(SPWeb web, string folderUrl, string fileName, string fileDirectory, bool removeFileIfExist)
         {
             ValidationHelper.VerifyObjectArgument(web, "web");
             SPFile existing = GetFile(web, folderUrl, fileName);
-            if (existing != null)
+            if (existing != null && !removeFileIfExist)
             {
-                if (!removeFileIfExist)
-                {
-                    TraceHelper.TraceWarning(TraceSwitch, STR_ClassName, "The file '{0}' exists already.", existing.Url);
-                    return null;
-                }
-                existing.Delete();
+                TraceHelper.TraceWarning(TraceSwitch, STR_ClassName, "The file '{0}' exists already.", existing.Url);
+                return null;
             }
             byte[] content = File.ReadAllBytes(Path.Combine(fileDirectory, fileName));
+            if (existing != null)
+                existing.Delete();
             return web.GetFolder(folderUrl).Files.Add(fileName, content, false).Url;
         }
 
