@@ -65,8 +65,6 @@ namespace Lorsafen.Utils
         /// <exception cref="XmlException">The markup is not well-formed XML.</exception>
         public static object Deserialize(string markup)
         {
-            ValidationHelper.VerifyStringArgument(markup, "markup");
-
             string typeName = ReadRootTypeName(markup);
             if (string.IsNullOrEmpty(typeName))
                 throw new InvalidOperationException("The root element of the markup has no '" + TypeAttributeName + "' attribute.");

@@ -158,7 +158,7 @@ namespace NVelocity.Runtime
                 char c = text[i];
                 if (quote != '\0')
                     quote = c == quote ? '\0' : quote;
-                else if (c == '"' || c == '\'')
+                else if (c == '"')
                     quote = c;
                 else if (c == '(')
                     depth++;
