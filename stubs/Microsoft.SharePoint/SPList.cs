@@ -260,7 +260,15 @@ namespace Microsoft.SharePoint
         /// </summary>
         public SPList this[string strListName]
         {
-            get { return Get(Store.Find(l => l.Title.Equals(strListName, StringComparison.OrdinalIgnoreCase)), strListName); }
+            get { return Get(Find(strListName), strListName); }
+        }
+
+        /// <summary>
+        /// The list of that title, or null.
+        /// </summary>
+        internal SPList Find(string title)
+        {
+            return Store.Find(l => l.Title.Equals(title, StringComparison.OrdinalIgnoreCase));
         }
 
         public SPList this[Guid uniqueID]
@@ -277,7 +285,7 @@ namespace Microsoft.SharePoint
 
         public Guid Add(string strTitle, string strDescription, SPListTemplate template)
         {
-            if (Store.Exists(l => l.Title.Equals(strTitle, StringComparison.OrdinalIgnoreCase)))
+            if (Find(strTitle) != null)
                 throw new ArgumentException("A list named \"" + strTitle + "\" already exists.");
             SPList list = template.BaseType == SPBaseType.DocumentLibrary
                 ? new SPDocumentLibrary(web, strTitle, strDescription, template)

@@ -161,12 +161,7 @@ namespace Microsoft.SharePoint.Deployment
             foreach (XElement listElement in element.Elements("List"))
             {
                 string title = (string)listElement.Attribute("Title");
-                SPList list = null;
-                foreach (SPList existing in web.Lists)
-                {
-                    if (existing.Title.Equals(title, StringComparison.OrdinalIgnoreCase))
-                        list = existing;
-                }
+                SPList list = web.Lists.Find(title);
                 if (list == null)
                 {
                     list = web.Lists[web.Lists.Add(title, (string)listElement.Attribute("Description"), new SPListTemplate((string)listElement.Attribute("Template"),
