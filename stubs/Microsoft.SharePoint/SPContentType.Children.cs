@@ -98,15 +98,16 @@ namespace Microsoft.SharePoint
         private static IEnumerable<SPContentType> AllIn(SPWeb web)
         {
             List<SPContentType> all = new List<SPContentType>();
-            foreach (SPContentType type in web.ContentTypes)
-                all.Add(type);
-            foreach (SPList list in web.Lists)
+            foreach (SPWeb each in web.AllWebs())
             {
-                foreach (SPContentType type in list.ContentTypes)
+                foreach (SPContentType type in each.ContentTypes)
                     all.Add(type);
+                foreach (SPList list in each.Lists)
+                {
+                    foreach (SPContentType type in list.ContentTypes)
+                        all.Add(type);
+                }
             }
-            foreach (SPWeb child in web.Children)
-                all.AddRange(AllIn(child));
             return all;
         }
 

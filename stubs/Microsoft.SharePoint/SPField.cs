@@ -89,20 +89,17 @@ namespace Microsoft.SharePoint
         /// </summary>
         public void Update(bool pushChangesToLists)
         {
-            if (pushChangesToLists && parentFields.Web != null)
-                PushTo(parentFields.Web);
-        }
-
-        private void PushTo(SPWeb web)
-        {
-            foreach (SPList list in web.Lists)
+            if (!pushChangesToLists || parentFields.Web == null)
+                return;
+            foreach (SPWeb web in parentFields.Web.AllWebs())
             {
-                SPField copy = list.Fields.Find(f => f.Id == Id);
-                if (copy != null)
-                    copy.schema = new XElement(schema);
+                foreach (SPList list in web.Lists)
+                {
+                    SPField copy = list.Fields.Find(f => f.Id == Id);
+                    if (copy != null)
+                        copy.schema = new XElement(schema);
+                }
             }
-            foreach (SPWeb child in web.Children)
-                PushTo(child);
         }
     }
 

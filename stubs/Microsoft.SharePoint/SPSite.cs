@@ -76,17 +76,13 @@ namespace Microsoft.SharePoint
         /// <summary>Opens the web at a server-relative or site-relative URL.</summary>
         public SPWeb OpenWeb(string strUrl)
         {
-            SPWeb web = rootWeb;
             string rest = strUrl ?? string.Empty;
-            string rootPath = new Uri(rootWeb.Url).AbsolutePath.TrimEnd('/');
+            string rootPath = rootWeb.ServerRelativeUrl.TrimEnd('/');
             if (rootPath.Length > 0 && rest.StartsWith(rootPath, StringComparison.OrdinalIgnoreCase))
                 rest = rest.Substring(rootPath.Length);
-            foreach (string part in rest.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                web = web.FindChild(part);
-                if (web == null)
-                    throw new System.IO.FileNotFoundException("There is no Web named \"" + strUrl + "\".");
-            }
+            SPWeb web = rootWeb.FindWeb(rest);
+            if (web == null)
+                throw new System.IO.FileNotFoundException("There is no Web named \"" + strUrl + "\".");
             return web;
         }
 

@@ -1,6 +1,8 @@
 // Stand-in for the sub-web part of Microsoft.SharePoint.SPWeb (stubs/): what a web was made with,
 // its sub-webs, and deleting it, on the in-memory farm.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace Microsoft.SharePoint
 {
@@ -34,6 +36,12 @@ namespace Microsoft.SharePoint
             parentWeb.Children.Remove(this);
         }
 
+        /// <summary>This web and every web below it, each before its sub-webs.</summary>
+        internal IEnumerable<SPWeb> AllWebs()
+        {
+            return new[] { this }.Concat(Webs.SelectMany(w => w.AllWebs()));
+        }
+
         /// <summary>Walks a relative URL ("a/b") down from this web; null where a part is missing.</summary>
         internal SPWeb FindWeb(string relativeUrl)
         {
@@ -49,7 +57,8 @@ namespace Microsoft.SharePoint
 
         internal SPWeb CreateChild(string name, string title, string description, uint language, string webTemplate, bool uniquePermissions)
         {
-            SPWeb web = AddChild(name);
+            SPWeb web = new SPWeb(url + "/" + name, this);
+            Children.Add(web);
             web.Title = title;
             web.Description = description;
             web.Language = language;

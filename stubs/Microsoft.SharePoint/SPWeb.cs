@@ -36,13 +36,6 @@ namespace Microsoft.SharePoint
         /// </summary>
         partial void ApplyTemplate(string webTemplate);
 
-        internal SPWeb AddChild(string name)
-        {
-            SPWeb web = new SPWeb(url + "/" + name, this);
-            Children.Add(web);
-            return web;
-        }
-
         internal SPWeb FindChild(string name)
         {
             return Children.Find(w => w.Name.Equals(name, StringComparison.OrdinalIgnoreCase));

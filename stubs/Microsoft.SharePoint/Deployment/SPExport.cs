@@ -98,7 +98,7 @@ namespace Microsoft.SharePoint.Deployment
             string file = Path.Combine(settings.FileLocation, settings.BaseFileName);
             if (File.Exists(file) && !settings.OverwriteExistingDataFile)
                 throw new IOException("The package file '" + file + "' already exists.");
-            List<SPWeb> webs = AllWebs(new SPSite(settings.SiteUrl).RootWeb).ToList();
+            List<SPWeb> webs = new SPSite(settings.SiteUrl).RootWeb.AllWebs().ToList();
             XElement package = new XElement("Package", new XAttribute("SourceUrl", settings.SiteUrl));
             foreach (SPExportObject exportObject in settings.ExportObjects)
             {
@@ -120,11 +120,6 @@ namespace Microsoft.SharePoint.Deployment
             foreach (T found in objects.Where(match))
                 return found;
             throw new ArgumentException("There is no " + typeof(T).Name + " of the ID " + id + " in the site collection.");
-        }
-
-        private static IEnumerable<SPWeb> AllWebs(SPWeb web)
-        {
-            return new[] { web }.Concat(web.Webs.SelectMany(AllWebs));
         }
 
         private static XElement Web(SPWeb web, SPIncludeDescendants descendants)
