@@ -5,7 +5,6 @@ using Microsoft.SharePoint.Deployment;
 
 using Lorsafen.SharePoint.Wss;
 using Lorsafen.SharePoint.Wss.Webs;
-using Lorsafen.SharePoint.Wss.Sites;
 using Lorsafen.SharePoint.Wss.Lists;
 using Lorsafen.SharePoint.Wss.ContentMigration;
 

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using System.Drawing.Design;
 using System.Security.Permissions;
 using Lorsafen.SharePoint.Wss;
-using Lorsafen.SharePoint.Wss.Sites;
 using Lorsafen.SharePoint.Wss.Webs;
 using Lorsafen.SharePoint.Wss.Lists;
 using Microsoft.SharePoint;

@@ -12,8 +12,6 @@ namespace Lorsafen.Saf.Actions.Wss.WebPart
 	using System.Web.UI.WebControls.WebParts;
 	using Lorsafen.SharePoint.Wss.WebParts;
 	using Lorsafen.SharePoint;
-	using Lorsafen.SharePoint.Wss.Security;
-	using Lorsafen.SharePoint.Wss.Url;
 	using Lorsafen.SharePoint.Wss.Lists;
 	using Lorsafen.SharePoint.Wss.Files;
 	using Lorsafen.SharePoint.SharedWebParts.Entities;
