@@ -28,22 +28,15 @@ namespace Lorsafen.Saf.Agent.Tests
         private string Action(string action, string entity, string file, params string[] properties)
         {
             string settings = entity.Contains("Import") ? "ImportSettings" : "ExportSettings";
-            string values = "<property name=\"" + settings + "\"><object type=\"Lorsafen.SharePoint.Wss.ContentMigration." + settings +
+            string settingsObject = "<object type=\"Lorsafen.SharePoint.Wss.ContentMigration." + settings +
                 ", Lorsafen.SharePoint.Wss\"><property name=\"FileLocation\" value=\"" + folder + "\"/><property name=\"BaseFileName\" value=\"" +
-                file + "\"/></object></property>";
-            for (int i = 0; i < properties.Length; i += 2)
-                values += "<property name=\"" + properties[i] + "\" value=\"" + properties[i + 1] + "\"/>";
-            return "<object type=\"Action." + action + "\"><property name=\"EntityList\"><list><object type=\"Entity." + entity + "\">" +
-                   values + "</object></list></property></object>";
+                file + "\"/></object>";
+            return ListsAndColumnsTests.Action(action, entity, new[] { settings, settingsObject }.Concat(properties).ToArray());
         }
 
         private static ProcessStatus Run(string url, params string[] actions)
         {
-            string xml = "<objects xmlns=\"http://www.springframework.net\"><object id=\"MacroToProcess\" type=\"Macro\">" +
-                         "<constructor-arg name=\"id\" value=\"{0D8E4B7A-3C1F-4E59-A1D2-7B6C5E4F3A21}\"/>" +
-                         "<constructor-arg name=\"actions\"><list element-type=\"IAction\">" + string.Concat(actions) +
-                         "</list></constructor-arg></object></objects>";
-            return new Saf().RunMacro(url, ProcessMode.Do, xml).Status;
+            return ListsAndColumnsTests.Run(url, ProcessMode.Do, actions).Status;
         }
 
         private static SPWeb TeamSiteWithTasks(string url)

@@ -2,6 +2,7 @@ namespace Lorsafen.Saf.Agent.Tests
 {
     using System;
     using System.IO;
+    using System.Linq;
     using Lorsafen.Saf.Engine;
     using Microsoft.SharePoint;
     using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -42,10 +43,8 @@ namespace Lorsafen.Saf.Agent.Tests
 
         private static string AddToList(string list, string contentType, params string[] more)
         {
-            string[] all = new string[4 + more.Length];
-            new[] { "ListName", list, "ContentTypeName", contentType }.CopyTo(all, 0);
-            more.CopyTo(all, 4);
-            return ListsAndColumnsTests.Action("AddContentTypeToList", "ContentTypeToListMapping", all);
+            return ListsAndColumnsTests.Action("AddContentTypeToList", "ContentTypeToListMapping",
+                new[] { "ListName", list, "ContentTypeName", contentType }.Concat(more).ToArray());
         }
 
         [TestMethod]

@@ -5,6 +5,7 @@ namespace Lorsafen.Saf.Agent.Tests
     using Lorsafen.Saf.Engine;
     using Microsoft.SharePoint;
     using Microsoft.VisualStudio.TestTools.UnitTesting;
+    using static Lorsafen.Saf.Agent.Tests.ListsAndColumnsTests;
 
     /// <summary>
     /// The file actions through the agent's service class, on the "Shared Documents" library of a
@@ -15,18 +16,6 @@ namespace Lorsafen.Saf.Agent.Tests
     {
         private static readonly string Folder = Path.Combine(Path.GetTempPath(), "Lorsafen.Saf.Agent.Tests.Files");
 
-        private static string Action(string action, string entity, params string[] properties)
-        {
-            string values = string.Empty;
-            for (int i = 0; i < properties.Length; i += 2)
-            {
-                values += properties[i + 1].StartsWith("<") ? "<property name=\"" + properties[i] + "\">" + properties[i + 1] + "</property>"
-                    : "<property name=\"" + properties[i] + "\" value=\"" + properties[i + 1] + "\"/>";
-            }
-            return "<object type=\"Action." + action + "\"><property name=\"EntityList\"><list><object type=\"Entity." +
-                   entity + "\">" + values + "</object></list></property></object>";
-        }
-
         private static string List(params string[] values)
         {
             return "<list element-type=\"string\"><value>" + string.Join("</value><value>", values) + "</value></list>";
@@ -34,11 +23,7 @@ namespace Lorsafen.Saf.Agent.Tests
 
         private static ProcessStatus Run(string url, ProcessMode mode, params string[] actions)
         {
-            string xml = "<objects xmlns=\"http://www.springframework.net\"><object id=\"MacroToProcess\" type=\"Macro\">" +
-                         "<constructor-arg name=\"id\" value=\"{3B0C8E51-2F4A-4D8B-A6E9-7C1F0D5E9A28}\"/>" +
-                         "<constructor-arg name=\"actions\"><list element-type=\"IAction\">" + string.Concat(actions) +
-                         "</list></constructor-arg></object></objects>";
-            return new Saf().RunMacro(url, mode, xml).Status;
+            return ListsAndColumnsTests.Run(url, mode, actions).Status;
         }
 
         /// <summary>

@@ -17,14 +17,8 @@ namespace Lorsafen.Saf.Agent.Tests
     {
         public static MacroReport Run(string action, string entity, string properties)
         {
-            string xml = "<objects xmlns=\"http://www.springframework.net\">" +
-                         "<object id=\"MacroToProcess\" type=\"Macro\">" +
-                         "<constructor-arg name=\"id\" value=\"{41C84942-B11C-4acf-B773-00FA3FF53752}\"/>" +
-                         "<constructor-arg name=\"actions\"><list element-type=\"IAction\">" +
-                         "<object type=\"Action." + action + "\"><property name=\"EntityList\"><list>" +
-                         "<object type=\"Entity." + entity + "\">" + properties + "</object>" +
-                         "</list></property></object></list></constructor-arg></object></objects>";
-            return new Saf().RunMacro("http://localhost:3322", ProcessMode.Do, xml);
+            return ListsAndColumnsTests.Run("http://localhost:3322", ProcessMode.Do, "<object type=\"Action." + action + "\"><property name=\"EntityList\"><list>" +
+                "<object type=\"Entity." + entity + "\">" + properties + "</object></list></property></object>");
         }
 
         public static string NewFolder()

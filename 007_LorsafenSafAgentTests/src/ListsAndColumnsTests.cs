@@ -1,6 +1,7 @@
 namespace Lorsafen.Saf.Agent.Tests
 {
     using System;
+    using System.Linq;
     using Lorsafen.Saf.Engine;
     using Lorsafen.Saf.Engine.Report;
     using Microsoft.SharePoint;
@@ -15,11 +16,22 @@ namespace Lorsafen.Saf.Agent.Tests
     {
         internal static string Action(string action, string entity, params string[] properties)
         {
-            string values = string.Empty;
-            for (int i = 0; i < properties.Length; i += 2)
-                values += "<property name=\"" + properties[i] + "\" value=\"" + properties[i + 1] + "\"/>";
             return "<object type=\"Action." + action + "\"><property name=\"EntityList\"><list><object type=\"Entity." +
-                   entity + "\">" + values + "</object></list></property></object>";
+                   entity + "\">" + Properties(properties) + "</object></list></property></object>";
+        }
+
+        /// <summary>
+        /// Property elements of the names and values; a value that is markup becomes the element's content.
+        /// </summary>
+        internal static string Properties(params string[] namesAndValues)
+        {
+            string values = string.Empty;
+            for (int i = 0; i < namesAndValues.Length; i += 2)
+            {
+                values += namesAndValues[i + 1].StartsWith("<") ? "<property name=\"" + namesAndValues[i] + "\">" + namesAndValues[i + 1] + "</property>"
+                    : "<property name=\"" + namesAndValues[i] + "\" value=\"" + namesAndValues[i + 1] + "\"/>";
+            }
+            return values;
         }
 
         internal static MacroReport Run(string url, ProcessMode mode, params string[] actions)
@@ -131,10 +143,7 @@ namespace Lorsafen.Saf.Agent.Tests
         {
             string[] properties = { "FieldName", "TaskLink", "Group", "Project Columns", "AllowMultipleValues", "true",
                                     "LookupListUrl", url + "/Lists/Tasks", "LookupFieldName", "Title" };
-            string[] all = new string[properties.Length + more.Length];
-            properties.CopyTo(all, 0);
-            more.CopyTo(all, properties.Length);
-            return Action("CreateLookupColumn", "CreateLookupColumnInfo", all);
+            return Action("CreateLookupColumn", "CreateLookupColumnInfo", properties.Concat(more).ToArray());
         }
 
         [TestMethod]

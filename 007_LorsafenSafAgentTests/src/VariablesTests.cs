@@ -31,11 +31,7 @@ namespace Lorsafen.Saf.Agent.Tests
 
         private static MacroReport Run(params string[] actions)
         {
-            string xml = "<objects xmlns=\"http://www.springframework.net\"><object id=\"MacroToProcess\" type=\"Macro\">" +
-                         "<constructor-arg name=\"id\" value=\"{41C84942-B11C-4acf-B773-00FA3FF53752}\"/>" +
-                         "<constructor-arg name=\"actions\"><list element-type=\"IAction\">" + string.Concat(actions) +
-                         "</list></constructor-arg></object></objects>";
-            return new Saf().RunMacro("http://localhost:3322/sites/vars", ProcessMode.Do, xml);
+            return ListsAndColumnsTests.Run("http://localhost:3322/sites/vars", ProcessMode.Do, actions);
         }
 
         [TestMethod]

@@ -11,27 +11,14 @@ namespace Lorsafen.Saf.Agent.Tests
     [TestClass]
     public class WebAndUserTests
     {
-        private static ProcessStatus Run(string url, ProcessMode mode, string action, string entity, string properties)
+        private static ProcessStatus Run(string url, ProcessMode mode, string action, string entity, params string[] properties)
         {
-            string xml = "<objects xmlns=\"http://www.springframework.net\"><object id=\"MacroToProcess\" type=\"Macro\">" +
-                "<constructor-arg name=\"id\" value=\"{6F1D0E0C-5A7B-4C55-9B0E-2D6A4E1C7F31}\"/>" +
-                "<constructor-arg name=\"actions\"><list element-type=\"IAction\"><object type=\"Action." + action + "\">" +
-                "<property name=\"EntityList\"><list><object type=\"Entity." + entity + "\">" + properties +
-                "</object></list></property></object></list></constructor-arg></object></objects>";
-            return new Saf().RunMacro(url, mode, xml).Status;
+            return ListsAndColumnsTests.Run(url, mode, ListsAndColumnsTests.Action(action, entity, properties)).Status;
         }
 
-        private static string Properties(params string[] namesAndValues)
+        private static string[] Web(string title, string overwrite)
         {
-            string xml = "";
-            for (int i = 0; i < namesAndValues.Length; i += 2)
-                xml += "<property name=\"" + namesAndValues[i] + "\" value=\"" + namesAndValues[i + 1] + "\"/>";
-            return xml;
-        }
-
-        private static string Web(string title, string overwrite)
-        {
-            return Properties("WebName", "team", "Url", "team", "Title", title, "Template", "STS#0", "Overwrite", overwrite);
+            return new[] { "WebName", "team", "Url", "team", "Title", title, "Template", "STS#0", "Overwrite", overwrite };
         }
 
         [TestMethod]
@@ -64,17 +51,17 @@ namespace Lorsafen.Saf.Agent.Tests
         public void AMissingRequiredFieldIsInvalid()
         {
             const string url = "http://invalid.test";
-            Assert.AreEqual(ProcessStatus.Invalid, Run(url, ProcessMode.Do, "CreateWeb", "WebInfo", Properties("WebName", "team", "Url", "team", "Template", "STS#0")));
+            Assert.AreEqual(ProcessStatus.Invalid, Run(url, ProcessMode.Do, "CreateWeb", "WebInfo", "WebName", "team", "Url", "team", "Template", "STS#0"));
             Assert.IsNull(new SPSite(url).RootWeb.Webs["team"]);
-            Assert.AreEqual(ProcessStatus.Invalid, Run(url, ProcessMode.Do, "CreateUser", "UserInfo", Properties("Name", "Ann")));
+            Assert.AreEqual(ProcessStatus.Invalid, Run(url, ProcessMode.Do, "CreateUser", "UserInfo", "Name", "Ann"));
         }
 
         [TestMethod]
         public void CreateUserAddsOrUpdatesAUserAndUndoPutsBackWhatWasThere()
         {
             const string url = "http://createuser.test";
-            string first = Properties("LoginName", @"lab\ann", "Name", "Ann", "EmailAddress", "ann@lab.test", "Notes", "first", "MakeAdmin", "true");
-            string second = Properties("LoginName", @"lab\ann", "Name", "Ann B", "EmailAddress", "annb@lab.test", "Notes", "second");
+            string[] first = { "LoginName", @"lab\ann", "Name", "Ann", "EmailAddress", "ann@lab.test", "Notes", "first", "MakeAdmin", "true" };
+            string[] second = { "LoginName", @"lab\ann", "Name", "Ann B", "EmailAddress", "annb@lab.test", "Notes", "second" };
             SPUserCollection users = new SPSite(url).RootWeb.AllUsers;
 
             Assert.AreEqual(ProcessStatus.Success, Run(url, ProcessMode.Do, "CreateUser", "UserInfo", first));

@@ -8,6 +8,7 @@ namespace Lorsafen.Saf.Agent.Tests
     using Microsoft.SharePoint;
     using Microsoft.SharePoint.Administration;
     using Microsoft.VisualStudio.TestTools.UnitTesting;
+    using static Lorsafen.Saf.Agent.Tests.ListsAndColumnsTests;
 
     /// <summary>
     /// Runs CreateWebApplication, ExtendWebApplication and EnsurePropertyBagItems through the agent's
@@ -16,29 +17,12 @@ namespace Lorsafen.Saf.Agent.Tests
     [TestClass]
     public class WebApplicationAndPropertyBagTests
     {
-        private static MacroReport Run(string contextUrl, ProcessMode mode, params string[] actions)
-        {
-            return new Saf().RunMacro(contextUrl, mode, "<objects xmlns=\"http://www.springframework.net\">" +
-                "<object id=\"MacroToProcess\" type=\"Macro\">" +
-                "<constructor-arg name=\"id\" value=\"{41C84942-B11C-4acf-B773-00FA3FF53752}\"/>" +
-                "<constructor-arg name=\"actions\"><list element-type=\"IAction\">" + string.Concat(actions) +
-                "</list></constructor-arg></object></objects>");
-        }
-
         private static string Action(string action, string entity, params string[] entities)
         {
             string list = "";
             foreach (string properties in entities)
                 list += "<object type=\"Entity." + entity + "\">" + properties + "</object>";
             return "<object type=\"Action." + action + "\"><property name=\"EntityList\"><list>" + list + "</list></property></object>";
-        }
-
-        private static string Properties(params string[] namesAndValues)
-        {
-            string xml = "";
-            for (int i = 0; i < namesAndValues.Length; i += 2)
-                xml += "<property name=\"" + namesAndValues[i] + "\" value=\"" + namesAndValues[i + 1] + "\"/>";
-            return xml;
         }
 
         private static string Create(int port, string overwrite)

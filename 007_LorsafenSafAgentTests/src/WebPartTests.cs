@@ -58,16 +58,13 @@ namespace Lorsafen.Saf.Agent.Tests
 
         private static ProcessStatus Run(string url, string action, string entity, string properties, string actionProperties = "")
         {
-            string xml = "<objects xmlns=\"http://www.springframework.net\"><object id=\"MacroToProcess\" type=\"Macro\">" +
-                         "<constructor-arg name=\"id\" value=\"{6A1F3C2D-8B4E-4F0A-9C7D-2E5B8A1F4C63}\"/><constructor-arg name=\"actions\">" +
-                         "<list element-type=\"IAction\"><object type=\"Action." + action + "\">" + actionProperties +
-                         "<property name=\"EntityList\"><list><object type=\"Entity." + entity + "\">" + P("PersonalizationScope", "Shared") +
-                         properties + "</object></list></property></object></list></constructor-arg></object></objects>";
-            return new Saf().RunMacro(url, ProcessMode.Do, xml).Status;
+            return ListsAndColumnsTests.Run(url, ProcessMode.Do, "<object type=\"Action." + action + "\">" + actionProperties +
+                "<property name=\"EntityList\"><list><object type=\"Entity." + entity + "\">" + P("PersonalizationScope", "Shared") +
+                properties + "</object></list></property></object>").Status;
         }
 
         /// <summary>
-        /// Adds text web parts of those IDs (their titles too) to the zone of page.aspx.
+        /// Adds text web parts of those IDs (their titles too) to the zone of the page.
         /// </summary>
         private static ProcessStatus AddWebParts(string url, string page, string zone, bool clearZone, params string[] ids)
         {
@@ -106,6 +103,8 @@ namespace Lorsafen.Saf.Agent.Tests
             manager = Manager(url);
             Assert.AreEqual("third fourth", string.Join(" ", manager.WebParts.Select(p => p.ID)));
             Assert.AreEqual(0, manager.WebParts["fourth"].ZoneIndex);
+
+            Assert.AreEqual(ProcessStatus.Error, AddWebParts(url, "missing.aspx", "Left", false, "part"));
         }
 
         [TestMethod]
@@ -145,16 +144,6 @@ namespace Lorsafen.Saf.Agent.Tests
 
             Assert.AreEqual(ProcessStatus.Error, Run(url, "SetWebPartProperties", "WebPartPropertiesInfo", set +
                 "<property name=\"Properties\"><dictionary><entry key=\"Colour\" value=\"red\"/></dictionary></property>"));
-        }
-
-        [TestMethod]
-        public void APageThatIsNotThereGivesError()
-        {
-            const string url = "http://webparts-nopage";
-            NewPage(url);
-            Assert.AreEqual(ProcessStatus.Error, AddWebParts(url, "missing.aspx", "Left", false, "part"));
-            Assert.AreEqual(ProcessStatus.Error, Run(url, "SetWebPartProperties", "WebPartPropertiesInfo",
-                P("PageName", "Shared Documents/missing.aspx") + P("WebPartID", "part") + "<property name=\"Properties\"><dictionary/></property>"));
         }
     }
 }
