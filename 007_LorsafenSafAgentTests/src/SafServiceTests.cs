@@ -60,12 +60,16 @@ namespace Lorsafen.Saf.Agent.Tests
         {
 
             Saf saf = new Saf();
+            int macroFiles = Directory.GetFiles(Path.GetTempPath(), "*.macro").Length;
             
             // Every test expects an agent listening on localhost port 3322.
             saf.RunMacro(@"http://localhost:3322", Engine.ProcessMode.Do, macroXml);
           
             // check we can deploy a custom action 
             Assert.IsTrue(File.Exists(fileInfo.FilePath));
+            // The file is closed, and the agent's copy of the macro is gone.
+            File.WriteAllText(fileInfo.FilePath, "written");
+            Assert.AreEqual(macroFiles, Directory.GetFiles(Path.GetTempPath(), "*.macro").Length);
 
         } 
 

@@ -52,11 +52,12 @@ namespace Lorsafen.Saf.Agent.Tests
             MacroReport report = Run(
                 Echo("<property name=\"Text\" value=\"markup\"/><property name=\"Items\" expression=\"Func.Eval('" + Markup + "')\"/>"),
                 Echo("<property name=\"Text\" expression=\"Func.Eval('&lt;Nope type=&quot;No.Such.Type&quot;/&gt;')\"/>"),
-                Echo("<property name=\"Text\" value=\"unfilled\"/><property name=\"Items\" expression=\"Func.Eval('@{later}')\"/>"));
+                Echo("<property name=\"Text\" value=\"unfilled\"/><property name=\"Items\" expression=\"Func.Eval('@{later}')\"/>"),
+                Echo("<property name=\"Text\" expression=\"Func.Eval('${&amp;quot;a&amp;quot;}${&amp;quot;a&amp;quot;}')\"/>"));
 
             Assert.AreEqual(ProcessStatus.Success, report.Status);
             CollectionAssert.AreEqual(
-                new[] { "markup|a," + Environment.NewLine.Length, "<Nope type=\"No.Such.Type\"/>|", "unfilled|" },
+                new[] { "markup|a," + Environment.NewLine.Length, "<Nope type=\"No.Such.Type\"/>|", "unfilled|", "aa|" },
                 File.ReadAllLines(LogFile));
         }
 

@@ -36,9 +36,9 @@ namespace Lorsafen.Saf.Adapters
             doc.XmlResolver = null;
             // Malformed XML throws here, before anything is written to disk.
             doc.LoadXml(macroXml);
-            // A new Guid per instance gives each adapter its own file, so concurrent requests
-            // never overwrite each other's macro. The c:\temp folder must exist or Save throws.
-            instanceFileName = string.Format(@"c:\temp\{0}.macro", instanceId);
+            // A new Guid per instance gives each adapter its own file in the system's temp folder,
+            // so concurrent requests never overwrite each other's macro; RunMacro deletes it.
+            instanceFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), instanceId + ".macro");
             doc.Save(instanceFileName);
 
         }
@@ -96,7 +96,14 @@ namespace Lorsafen.Saf.Adapters
 
         public MacroReport RunMacro()
         {
-            return this.ExecuteMacro();
+            try
+            {
+                return this.ExecuteMacro();
+            }
+            finally
+            {
+                System.IO.File.Delete(instanceFileName);
+            }
         }
     }
 }

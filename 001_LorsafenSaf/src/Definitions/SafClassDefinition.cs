@@ -43,8 +43,7 @@ namespace Lorsafen.Saf.Definitions
         #region Public Methods
 
         /// <summary>
-        /// The alias is looked up from the runtime type of this definition object, not from
-        /// UnderlyingType. Generic definitions never get one automatically and keep null unless it
+        /// The alias is looked up from UnderlyingType, the class this definition describes. Generic definitions never get one automatically and keep null unless it
         /// is set. A null result is not cached, so the lookup is repeated on each read.
         /// </summary>
         public string Alias
@@ -54,7 +53,7 @@ namespace Lorsafen.Saf.Definitions
                 if (alias == null)
                 {
                     if (!IsGeneric)
-                        alias = ActionReflector.GetAlias(this.GetType());
+                        alias = ActionReflector.GetAlias(this.UnderlyingType);
                 }
                 return alias;
             }
@@ -591,9 +590,9 @@ namespace Lorsafen.Saf.Definitions
         }
         /// <summary>
         /// Duplicates are resolved by element name only, so repeated settings, including those
-        /// brought in by nested class definitions, collapse to one. Expects the
+        /// brought in by nested class definitions, collapse to one. Works on the
         /// ms:Project/ms:ItemGroup/ms:Macros element, which ToMSBuildWithoutHeader writes only when
-        /// wrapInItemGroup is true.
+        /// wrapInItemGroup is true; without it the document is left as it is.
         /// </summary>
         private void RemoveDuplicateNodesAndAddDefaults(string macroXml, XmlDocument doc)
         {
@@ -606,6 +605,8 @@ namespace Lorsafen.Saf.Definitions
             if (doc.DocumentElement != null)
             {
                 XmlNode macros = doc.DocumentElement.SelectSingleNode("/ms:Project/ms:ItemGroup/ms:Macros", root);
+                if (macros == null)
+                    return;
                 // Walking backwards keeps the remaining indices valid while children are removed.
                 // It also means the last occurrence of each name is the one kept. For children
                 // A(1), B, A(2), A(2) is seen first and kept, and A(1) is removed.

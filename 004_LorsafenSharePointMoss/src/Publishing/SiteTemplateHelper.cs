@@ -14,17 +14,12 @@ namespace Lorsafen.SharePoint.Moss.Publishing
 
 			SPWebTemplate ret;
 
-			// Both the web and the site are disposed on exit, and they come from the caller's
-			// PublishingWeb. The returned template is read inside these blocks before the objects
-			// are disposed.
-			using (SPWeb pubsite = pubWeb.Web)
-			{
-				using (SPSite site = pubsite.Site)
-				{
-					SPWebTemplateCollection siteTempColl = site.GetWebTemplates(lcid);
-					ret = siteTempColl[siteTemplateName];
-				}
-			}
+			// The web and the site come from the caller's PublishingWeb, so they stay open for the
+			// caller: they are not disposed here.
+			SPWeb pubsite = pubWeb.Web;
+			SPSite site = pubsite.Site;
+			SPWebTemplateCollection siteTempColl = site.GetWebTemplates(lcid);
+			ret = siteTempColl[siteTemplateName];
 
 			TraceHelper.TraceMethodEnd(TraceSwitch, "SiteTemplateHelper", "GetSiteTemplate");
 			return ret;
@@ -74,7 +69,7 @@ namespace Lorsafen.SharePoint.Moss.Publishing
 
 				if (!tempPresent)
 				{
-					mergedTemplatesCollection.Add(newTemplate);
+					mergedTemplatesCollection.Add(realNewTemplate);
 				}
 			}
 

@@ -189,7 +189,7 @@ namespace Lorsafen.SharePoint.Moss.Search
             Scopes scopes = new Scopes(context);
             ScopeDisplayGroupCollection scopeDisplayGroups = scopes.AllDisplayGroups;
 
-            ScopeDisplayGroup displayGroup = scopes.GetDisplayGroup(new Uri(site.Url), group.Name);
+            ScopeDisplayGroup displayGroup = GetDisplayGroup(group.Name, scopeDisplayGroups);
 
             if (displayGroup == null)
                 displayGroup = scopeDisplayGroups.Create(group.Name, group.Description, new Uri(site.Url), group.Display);

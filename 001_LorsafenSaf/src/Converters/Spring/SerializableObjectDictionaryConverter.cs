@@ -1,3 +1,4 @@
+using System.Security;
 using Lorsafen.Saf.Definitions;
 using Lorsafen.Utils;
 
@@ -21,19 +22,19 @@ namespace Lorsafen.Saf.Converters.Spring
             s += "  <constructor-arg name=\"dictionary\">";
             s += "   <dictionary>";
 
-            // Keys and values are concatenated without XML escaping, so quotes or angle brackets
-            // in them end up in the markup unchanged.
+            // Keys and values are XML-escaped, so quotes, ampersands or angle brackets in them stay
+            // text in the markup.
             foreach( string key in source.Keys )
             {
                 if( renderAsTemplate )
                 {
                     // In template mode the stored value is ignored and each entry is resolved
                     // later by evaluating a placeholder named after its key.
-                    s += "<entry key=\"" + key + "\" expression=\"Func.Eval('${" + key + "}')\" />";
+                    s += "<entry key=\"" + SecurityElement.Escape(key) + "\" expression=\"Func.Eval('${" + SecurityElement.Escape(key) + "}')\" />";
                 }
                 else
                 {
-                    s += "<entry key=\"" + key + "\" value=\"" + source[key] + "\" />";                    
+                    s += "<entry key=\"" + SecurityElement.Escape(key) + "\" value=\"" + SecurityElement.Escape(System.Convert.ToString(source[key])) + "\" />";                    
                 }
             }
 

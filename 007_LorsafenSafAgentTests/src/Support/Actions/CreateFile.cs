@@ -16,8 +16,8 @@ namespace Lorsafen.Saf.Agent.Tests.Support.Actions
         protected override ProcessStatus DoAction(SafContext context, Support.Entity.FileInfo entity)
         {
            
-            // Creates the file, or truncates it if it already exists.
-            System.IO.File.Create(entity.FilePath);
+            // Creates the file, or truncates it if it already exists, and closes it.
+            System.IO.File.Create(entity.FilePath).Dispose();
 
             return ProcessStatus.Success;
         }

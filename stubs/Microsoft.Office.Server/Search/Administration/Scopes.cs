@@ -38,10 +38,13 @@ namespace Microsoft.Office.Server.Search.Administration
             return Find(owningSite, name);
         }
 
-        /// <summary>The site's display group of that name, or null.</summary>
+        /// <summary>The site's display group of that name; throws ScopeNotFoundException where there is none.</summary>
         public ScopeDisplayGroup GetDisplayGroup(Uri owningSite, string name)
         {
-            return context.DisplayGroupList.Find(g => g.OwningSiteUrl.Equals(owningSite) && g.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            ScopeDisplayGroup group = context.DisplayGroupList.Find(g => g.OwningSiteUrl.Equals(owningSite) && g.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            if (group == null)
+                throw new ScopeNotFoundException("The display group '" + name + "' does not exist.");
+            return group;
         }
 
         /// <summary>There is no crawled content in memory, so a scope has no items to compile.</summary>

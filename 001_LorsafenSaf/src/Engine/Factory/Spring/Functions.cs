@@ -110,6 +110,9 @@ namespace Lorsafen.Saf.Engine.Factory.Spring
                     int actualKeyIndex = startOfPlaceHolder + Globals.ExpressionPlaceholderPrefix.Length;
                     string actualKey = strVal.Substring(actualKeyIndex, endOfPlaceHolder - actualKeyIndex);
 
+                    //Fix up any single qutoes - the nVelocity does not like them in expressions
+                    actualKey = actualKey.Replace("&quot;", "'");
+
                     // This check must run before Add; if the two were swapped, every key would be
                     // reported as circular.
                     if (visitedPlaceholders.Contains(actualKey))
@@ -117,9 +120,6 @@ namespace Lorsafen.Saf.Engine.Factory.Spring
                             String.Format(CultureInfo.InvariantCulture, "Circular placeholder reference '{0}'.", actualKey));
 
                     visitedPlaceholders.Add(actualKey);
-
-                    //Fix up any single qutoes - the nVelocity does not like them in expressions
-                    actualKey = actualKey.Replace("&quot;", "'");
 
                     //Resolve the placeholder (i.e. actualKey) to its value using the Spring expression processor
                     object evaluatedValue = ExpressionEvaluator.GetValue(null, actualKey);

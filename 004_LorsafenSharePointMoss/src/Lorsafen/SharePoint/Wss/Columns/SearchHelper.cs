@@ -153,7 +153,7 @@ namespace Lorsafen.SharePoint.Wss.Columns
 		public static SearchContext GetSearchContext(string sspUrl)
 		{
 			TraceHelper.TraceMethodStart(TraceSwitch, "SearchHelper", "GetSearchContext");
-			TraceHelper.TraceVerbose(TraceSwitch, "SearchHelper", "Getting the search context for the SSP:", sspUrl);
+			TraceHelper.TraceVerbose(TraceSwitch, "SearchHelper", "Getting the search context for the SSP: {0}", sspUrl);
 			SearchContext ret = null;
 
 			// The SPSite is disposed as soon as the context is obtained, so the returned context
@@ -181,7 +181,7 @@ namespace Lorsafen.SharePoint.Wss.Columns
 		public static SearchContext GetSearchContext(SPWeb spWeb)
 		{
 			TraceHelper.TraceMethodStart(TraceSwitch, "SearchHelper", "GetSearchContext");
-			TraceHelper.TraceVerbose(TraceSwitch, "SearchHelper", "Getting the search context for the SSP:", spWeb.Url);
+			TraceHelper.TraceVerbose(TraceSwitch, "SearchHelper", "Getting the search context for the SSP: {0}", spWeb.Url);
 			SearchContext ret = null;
 
 			// The context comes from the site collection that owns spWeb, so the web should belong
@@ -230,20 +230,20 @@ namespace Lorsafen.SharePoint.Wss.Columns
 
 			Scope scope = null;
 
-			// Existence is detected by catching ScopeNotFoundException from GetSharedScope. An
-			// existing scope is returned as is, and its description, display flag, results page
-			// and compilation type are not updated to the values passed in.
+			// Existence is detected by catching ScopeNotFoundException from GetSharedScope, or from
+			// GetScope for a scope of an owning site. An existing scope is returned as is, and its
+			// description, display flag, results page and compilation type are not updated to the
+			// values passed in.
 			try
 			{
-				scope = scopes.GetSharedScope(scopeName);
+				scope = owningSiteUrl == null ? scopes.GetSharedScope(scopeName) : scopes.GetScope(owningSiteUrl, scopeName);
 				TraceHelper.TraceWarning(TraceSwitch, "SearchHelper", "Scope : {0} already exist.", scopeName);
 			}
 			catch (Microsoft.Office.Server.Search.Query.ScopeNotFoundException)
 			{
 				TraceHelper.TraceVerbose(TraceSwitch, "SearchHelper", "Creating Scope: {0}.", scopeName);
-				// The owning site is passed as null, so owningSiteUrl is never applied to the new
-				// scope.
-				scope = scopes.AllScopes.Create(scopeName, scopeDescription, null, displayInAdminUI, alternateResultsPage, scopeCompilationType);
+				// The scope is owned by owningSiteUrl; a null one makes a shared scope.
+				scope = scopes.AllScopes.Create(scopeName, scopeDescription, owningSiteUrl, displayInAdminUI, alternateResultsPage, scopeCompilationType);
 			}
 
 			TraceHelper.TraceMethodEnd(TraceSwitch, "SearchHelper", "CreateSearchScope");
