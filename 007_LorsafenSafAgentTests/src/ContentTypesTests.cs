@@ -65,6 +65,15 @@ namespace Lorsafen.Saf.Agent.Tests
             Assert.AreEqual("Custom Content Types", contract.Group);
             Assert.IsNull(contract.FieldLinks[region]);
             Assert.IsNull(web.ContentTypes[new SPContentTypeId(OfferId)]);
+
+            // The stand-in cannot give the schema of a type without a name: Do keeps no schema of it,
+            // and Undo leaves it and reports the error.
+            web = ListsAndColumnsTests.Web(url + "-unnamed");
+            ensure = EnsureAndAdd(web)[0];
+            contract = web.ContentTypes.Add(new SPContentType(new SPContentTypeId(ContractId), web.ContentTypes, null));
+            Assert.AreEqual(ProcessStatus.Success, ListsAndColumnsTests.Run(web.Url, ProcessMode.Do, ensure).Status);
+            Assert.AreEqual(ProcessStatus.Error, ListsAndColumnsTests.Run(web.Url, ProcessMode.Undo, ensure).Status);
+            Assert.AreSame(contract, web.ContentTypes[new SPContentTypeId(ContractId)]);
         }
 
         [TestMethod]
@@ -99,6 +108,11 @@ namespace Lorsafen.Saf.Agent.Tests
             web.ContentTypes[new SPContentTypeId(ContractId)].FieldLinks.Add(new SPFieldLink(customer));
             SPList documents = web.Lists["Shared Documents"];
             string report = TempFile(".txt");
+
+            Assert.AreEqual(ProcessStatus.Success, ListsAndColumnsTests.Run(url, ProcessMode.Do, ListsAndColumnsTests.ActionOfMarkup("SynchroniseContentTypes", "ContentTypeInfo",
+                "<ContentTypeInfo ReportFileName=\"" + report + "\" ContentTypeGroupName=\"Legal\" ContentTypeName=\"contract\"><ReportOnlyMode>true</ReportOnlyMode></ContentTypeInfo>")).Status);
+            StringAssert.Contains(File.ReadAllText(report), url + "/Shared Documents: adds column Customer");
+            Assert.IsNull(documents.ContentTypes["Contract"].FieldLinks[customer.Id]);
 
             foreach (string reportOnly in new[] { "true", "false" })
             {

@@ -168,10 +168,18 @@ namespace Lorsafen.Saf.Agent.Tests
             Assert.AreEqual(ProcessStatus.Success, Run(url, ProcessMode.Do, move));
             Assert.IsFalse(GetFile(url, "Shared Documents/a.txt").Exists);
             Assert.AreEqual("moved", Text(GetFile(url + "/team", "Shared Documents/b.txt")));
+            Assert.AreEqual(ProcessStatus.Error, Run(url, ProcessMode.Do, move));
+            Assert.AreEqual(ProcessStatus.Invalid, Run(url, ProcessMode.Do, move.Replace("<property name=\"OverwriteInDestination\" value=\"false\"/>", "")));
 
             Assert.AreEqual(ProcessStatus.Success, Run(url, ProcessMode.Undo, move));
             Assert.AreEqual("moved", Text(GetFile(url, "Shared Documents/a.txt")));
             Assert.IsFalse(GetFile(url + "/team", "Shared Documents/b.txt").Exists);
+
+            Assert.AreEqual(ProcessStatus.Success, Run(url, ProcessMode.Do, ActionOfMarkup("CopyFile", "CopyFileInfo",
+                "<CopyFileInfo SourceFileUrl=\"" + url + "/Shared Documents/a.txt\" DestinationFileUrl=\"" + url + "/Shared Documents/c.txt\">" +
+                "<OverwriteInDestination>false</OverwriteInDestination><OverwriteInSource>false</OverwriteInSource>" +
+                "<DeleteInSource>false</DeleteInSource></CopyFileInfo>")));
+            Assert.AreEqual("moved", Text(GetFile(url, "Shared Documents/c.txt")));
         }
     }
 }

@@ -34,6 +34,16 @@ namespace Lorsafen.Saf.Agent.Tests
             return values;
         }
 
+        /// <summary>
+        /// An action whose entities are given as XmlSerializer markup through Func.Eval.
+        /// </summary>
+        internal static string ActionOfMarkup(string action, string entity, string markup)
+        {
+            string list = "<ArrayOf" + entity + " type=\"Lorsafen.Saf.Actions.Wss.Entities." + entity + "[]\">" + markup + "</ArrayOf" + entity + ">";
+            return "<object type=\"Action." + action + "\"><property name=\"EntityList\" expression=\"Func.Eval('" +
+                   System.Security.SecurityElement.Escape(list) + "')\"/></object>";
+        }
+
         internal static MacroReport Run(string url, ProcessMode mode, params string[] actions)
         {
             string xml = "<objects xmlns=\"http://www.springframework.net\"><object id=\"MacroToProcess\" type=\"Macro\">" +
@@ -177,6 +187,7 @@ namespace Lorsafen.Saf.Agent.Tests
 
             Assert.AreEqual(ProcessStatus.Success, Run(url, ProcessMode.Undo, action).Status);
             Assert.IsNull(item.FieldLinks[region.Id]);
+            Assert.AreEqual(ProcessStatus.Error, Run(url, ProcessMode.Undo, action).Status);
         }
     }
 }

@@ -42,6 +42,8 @@ namespace Lorsafen.Saf.Agent.Tests
 
             Assert.AreEqual(ProcessStatus.Warning, Run(url, ProcessMode.Do, "CreateWeb", "WebInfo", Web("Second", "false")));
             Assert.AreEqual("First", new SPSite(url).RootWeb.Webs["team"].Title);
+            Assert.AreEqual(ProcessStatus.Success, Run(url, ProcessMode.Undo, "CreateWeb", "WebInfo", Web("Second", "false")));
+            Assert.AreEqual("First", new SPSite(url).RootWeb.Webs["team"].Title);
 
             Assert.AreEqual(ProcessStatus.Success, Run(url, ProcessMode.Do, "CreateWeb", "WebInfo", Web("Third", "true")));
             Assert.AreEqual("Third", new SPSite(url).RootWeb.Webs["team"].Title);

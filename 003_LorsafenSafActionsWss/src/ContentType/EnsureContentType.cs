@@ -63,7 +63,10 @@ namespace Lorsafen.Saf.Actions.Wss.ContentType
             camlDoc.XmlResolver = null;
             // An empty FilePath leaves the document empty; the error is already recorded above.
             if (!string.IsNullOrEmpty(entity.FilePath))
-                camlDoc.Load(entity.FilePath);
+            {
+                try { camlDoc.Load(entity.FilePath); }
+                catch (Exception ex) { errors.Add(new ValidationError("ElementsInfo.FilePath", ex.Message)); }
+            }
 
             return (errors.Count == initialErrorCount);
         }
@@ -132,6 +135,9 @@ namespace Lorsafen.Saf.Actions.Wss.ContentType
                         // Log the DoException and continue.
                         TraceHelper.TraceWarning(TraceSwitch, "SPContentTypeHelper", "There was a problem saving the old Content Type '{0}' into the Property Bag", aCamlContentTypeId.ToString());
                         TraceHelper.TraceException(TraceSwitch, "SPContentTypeHelper", "UndoContentTypes", ex);
+                        // Kept with no schema, so that Undo reports it and does not delete it as new.
+                        if (!oldCamlContentTypeInfo.ContainsKey(aCamlContentTypeId.ToString()))
+                            oldCamlContentTypeInfo.Add(aCamlContentTypeId.ToString(), null);
                     }
                     finally
                     {

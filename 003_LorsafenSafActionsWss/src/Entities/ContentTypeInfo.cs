@@ -26,8 +26,8 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         private string contentTypeGroupName;
 
         /// <summary>
-        /// Unlike its siblings, this property has no XmlAttribute, so it is serialized as an
-        /// element and not as an attribute.
+        /// Unlike its siblings, this property has no XmlElement attribute; it is serialized as an
+        /// element all the same.
         /// </summary>
         public bool? RemoveColumns
         {
@@ -36,25 +36,25 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         }
 
 
-        [XmlAttribute]
+        [XmlElement(IsNullable=true)]
         public bool? ExcludeSystemTypes
         {
             get { return excludeSystem; }
             set { excludeSystem = value; }
         }
-        [XmlAttribute]
+        [XmlElement(IsNullable=true)]
         public bool? UpdateFields
         {
             get { return updateFields; }
             set { updateFields = value; }
         }
-        [XmlAttribute]
+        [XmlElement(IsNullable=true)]
         public bool? ReportOnlyMode
         {
             get { return reportOnlyMode; }
             set { reportOnlyMode = value; }
         }
-        [XmlAttribute]
+        [XmlElement(IsNullable=true)]
         public bool? VerboseReporting
         {
             get { return verboseReporting; }

@@ -41,7 +41,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         /// <summary>
         /// Overwrite File in the Destination
         /// </summary>
-        [XmlAttribute]
+        [XmlElement(IsNullable=true)]
         public bool? OverwriteInDestination
         {
             get { return overwriteInDestination; }
@@ -51,7 +51,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         /// <summary>
         /// Overwrite File in the Source
         /// </summary>
-        [XmlAttribute]
+        [XmlElement(IsNullable=true)]
         public bool? OverwriteInSource
         {
             get { return overwriteInSource; }
@@ -61,7 +61,7 @@ namespace Lorsafen.Saf.Actions.Wss.Entities
         /// <summary>
         /// Deletes the Source File
         /// </summary>
-        [XmlAttribute]
+        [XmlElement(IsNullable=true)]
         public bool? DeleteInSource
         {
             get { return deleteInSource; }

@@ -53,8 +53,8 @@ namespace Lorsafen.Saf.Actions.Wss.File
 
 
         /// <summary>
-        /// Any exception from validation or the copy is traced and swallowed, so Do and Undo report
-        /// Success even when no file moved.
+        /// Any exception from validation or the copy is traced and rethrown, so Do and Undo report
+        /// the failure when no file moved.
         /// </summary>
         private void ProcessCopyFile(CopyFileInfo entity, SPSite site, ProcessMode mode)
         {
@@ -69,8 +69,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
             {
                 FromFileUrl = entity.SourceFileUrl;
                 ToFileUrl = entity.DestinationFileUrl;
-                // Value throws if OverwriteInDestination is null, and IsValid does not check that
-                // property.
+                // IsValid requires OverwriteInDestination, so Value does not throw here.
                 overwrite = entity.OverwriteInDestination.Value;
             }
             else
@@ -97,12 +96,13 @@ namespace Lorsafen.Saf.Actions.Wss.File
             catch (Exception ex)
             {
                 Trace.TraceException("DoCopyFile", ex);
+                throw;
             }
             Trace.TraceMethodEnd("DoCopyFile");
         }
 
         /// <summary>
-        /// OverwriteInDestination is read with Value in Do but is not checked here for null.
+        /// The three flags are read with Value, so each must be given.
         /// </summary>
         protected override bool IsValid(SafContext context, CopyFileInfo entity, ref List<ValidationError> errors, ProcessMode mode)
         {
@@ -113,6 +113,7 @@ namespace Lorsafen.Saf.Actions.Wss.File
             ValidateStringForNull(entity.SourceFileUrl, "CopyFileInfo.SourceFileUrl", ref errors);
             ValidateNullable(entity.DeleteInSource, "CopyFileInfo.DeleteInSource", ref errors);
             ValidateNullable(entity.OverwriteInSource, "CopyFileInfo.OverwriteInSource", ref errors);
+            ValidateNullable(entity.OverwriteInDestination, "CopyFileInfo.OverwriteInDestination", ref errors);
 
             return (errors.Count == initialErrorCount);
         }

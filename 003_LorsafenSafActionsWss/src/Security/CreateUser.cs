@@ -85,8 +85,8 @@ namespace Lorsafen.Saf.Actions.Wss.Security
                 throw new NullReferenceException("Could not locate (or create) this user '" + currentUser + "'");
             }
 
-            // Failures while setting the admin flag or calling Update are traced and not rethrown,
-            // so DoAction still returns SUCCESS.
+            // Failures while setting the admin flag or calling Update are traced and rethrown, so
+            // the action reports them.
             try
             {
                 MakeAdmin(entity, currentUser, user);
@@ -97,6 +97,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
             catch (Exception ex)
             {
                 TraceHelper.TraceException(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "ProcessUser", ex);
+                throw;
             }
 
             TraceHelper.TraceMethodEnd(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "ProcessUser");

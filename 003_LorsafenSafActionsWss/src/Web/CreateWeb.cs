@@ -39,7 +39,7 @@ namespace Lorsafen.Saf.Actions.Wss.Web
         #region Overrided Methods
 
         /// <summary>
-        /// Removes Web if exists.
+        /// Removes Web if exists, unless DoAction found it there and left it.
         /// </summary>
         /// <param name="context">Module Context Information.</param>
         /// <param name="entity">The entity to work with.</param>
@@ -50,9 +50,10 @@ namespace Lorsafen.Saf.Actions.Wss.Web
 
             ValidationHelper.VerifyObjectArgument(TargetWeb, "TargetWeb");
 
-            // Deletes whatever web is at entity.Url, including one that already existed before
-            // DoAction ran.
-            SPWebHelper.DeleteWeb(TargetWeb, entity.Url);
+            // A web that already existed before DoAction ran (DoAction saved its Url) is left.
+            if (GetProperty<string>(TargetWeb, GetUniqueKey(entity)) == null)
+                SPWebHelper.DeleteWeb(TargetWeb, entity.Url);
+            DeleteProperty(TargetWeb, GetUniqueKey(entity));
 
             Trace.TraceMethodEnd("UndoAction");
 
@@ -87,6 +88,7 @@ namespace Lorsafen.Saf.Actions.Wss.Web
             if (exists && entity.Overwrite.Value == false)
             {
                 Trace.TraceError("Web : '{0}' exists nothing will be done.", entity.Url);
+                SaveProperty(TargetWeb, GetUniqueKey(entity), entity.Url);
 
                 return ProcessStatus.Warning;
                    
