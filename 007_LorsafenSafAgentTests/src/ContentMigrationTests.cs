@@ -27,10 +27,15 @@ namespace Lorsafen.Saf.Agent.Tests
         /// <summary>An action of one entity, whose ExportSettings or ImportSettings name the package file.</summary>
         private string Action(string action, string entity, string file, params string[] properties)
         {
+            return Action(action, entity, new[] { "BaseFileName", file }, properties);
+        }
+
+        /// <summary>An action of one entity, whose ExportSettings or ImportSettings hold the folder and these properties.</summary>
+        private string Action(string action, string entity, string[] settingsProperties, params string[] properties)
+        {
             string settings = entity.Contains("Import") ? "ImportSettings" : "ExportSettings";
-            string settingsObject = "<object type=\"Lorsafen.SharePoint.Wss.ContentMigration." + settings +
-                ", Lorsafen.SharePoint.Wss\"><property name=\"FileLocation\" value=\"" + folder + "\"/><property name=\"BaseFileName\" value=\"" +
-                file + "\"/></object>";
+            string settingsObject = "<object type=\"Lorsafen.SharePoint.Wss.ContentMigration." + settings + ", Lorsafen.SharePoint.Wss\">" +
+                ListsAndColumnsTests.Properties(new[] { "FileLocation", folder }.Concat(settingsProperties).ToArray()) + "</object>";
             return ListsAndColumnsTests.Action(action, entity, new[] { settings, settingsObject }.Concat(properties).ToArray());
         }
 
@@ -73,6 +78,21 @@ namespace Lorsafen.Saf.Agent.Tests
             Assert.AreEqual("first", items[0].Title);
             Assert.AreEqual(6, items[1]["Hours"]);
             Assert.AreEqual(2, source.Lists["Tasks"].ItemCount);
+        }
+
+        [TestMethod]
+        public void ImportListItemWithMakeInternalLinksRelativeMakesTheItemsLinksServerRelative()
+        {
+            SPWeb source = TeamSiteWithTasks("http://migration-links");
+            SPWeb target = source.Webs.Add("copy", "Copy", string.Empty, 1033, "STS#0", false, false);
+            source.Lists["Tasks"].Items[0]["Body"] = "See http://migration-links/Lists/Tasks/AllItems.aspx";
+
+            Assert.AreEqual(ProcessStatus.Success, Run(source.Url,
+                Action("ExportList", "ListExportSettings", "tasks.xml", "SiteUrl", source.Url, "ListName", "Tasks"),
+                Action("ImportListItem", "ListItemImportSettings", new[] { "BaseFileName", "tasks.xml", "MakeInternalLinksRelative", "true" },
+                    "SiteUrl", target.Url, "ListName", "Tasks")));
+
+            Assert.AreEqual("See /Lists/Tasks/AllItems.aspx", target.Lists["Tasks"].Items[0]["Body"]);
         }
 
         [TestMethod]

@@ -51,7 +51,10 @@ namespace Lorsafen.Saf.Agent.Tests
             Assert.IsTrue(site.UseNtlm);
             Assert.IsFalse(site.AllowAnonymous);
             foreach (SPContentDatabase database in webApp.ContentDatabases)
+            {
                 Assert.AreEqual("WSS_Content_3411", database.Name);
+                Assert.AreEqual(SPWebService.ContentService.DefaultDatabaseInstance.NormalizedDataSource, database.NormalizedDataSource);
+            }
 
             Assert.AreEqual(ProcessStatus.Success, Run("http://localhost", ProcessMode.Undo, Create(3411, "true")).Status);
             Assert.IsNull(Lookup("http://wa.test:3411"));

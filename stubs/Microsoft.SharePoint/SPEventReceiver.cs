@@ -27,9 +27,10 @@ namespace Microsoft.SharePoint
         private readonly Guid id = Guid.NewGuid();
         private readonly List<SPEventReceiverDefinition> owner;
 
-        internal SPEventReceiverDefinition(List<SPEventReceiverDefinition> owner, string assembly, string className)
+        internal SPEventReceiverDefinition(List<SPEventReceiverDefinition> owner, SPEventReceiverType type, string assembly, string className)
         {
             this.owner = owner;
+            Type = type;
             Assembly = assembly;
             Class = className;
         }
@@ -38,6 +39,8 @@ namespace Microsoft.SharePoint
         {
             get { return id; }
         }
+
+        public SPEventReceiverType Type { get; private set; }
 
         public string Assembly { get; private set; }
 
@@ -69,7 +72,7 @@ namespace Microsoft.SharePoint
 
         public void Add(SPEventReceiverType receiverType, string assembly, string className)
         {
-            definitions.Add(new SPEventReceiverDefinition(definitions, assembly, className));
+            definitions.Add(new SPEventReceiverDefinition(definitions, receiverType, assembly, className));
         }
 
         public IEnumerator GetEnumerator()

@@ -213,7 +213,7 @@ namespace Microsoft.SharePoint
         public Guid Recycle()
         {
             parentWeb.Lists.Delete(id);
-            return parentWeb.RecycleBin.Add(() => parentWeb.Lists.Store.Add(this));
+            return parentWeb.RecycleBin.Add(Title, SPRecycleBinItemType.List, () => parentWeb.Lists.Store.Add(this));
         }
 
         public void Update()

@@ -93,7 +93,7 @@ namespace Microsoft.SharePoint
         public Guid Recycle()
         {
             Delete();
-            return list.ParentWeb.RecycleBin.Add(() =>
+            return list.ParentWeb.RecycleBin.Add(Title, SPRecycleBinItemType.ListItem, () =>
             {
                 list.ItemStore.Add(this);
                 list.ItemStore.Sort((a, b) => a.id.CompareTo(b.id));

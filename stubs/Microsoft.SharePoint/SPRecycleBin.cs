@@ -1,17 +1,28 @@
-// Stand-in for Microsoft.SharePoint.SPRecycleBinItem and SPRecycleBinItemCollection (stubs/): a web's
-// recycle bin in memory; each item knows how to put back what was recycled.
+// Stand-in for Microsoft.SharePoint.SPRecycleBinItem, SPRecycleBinItemCollection and
+// SPRecycleBinItemType (stubs/): a web's recycle bin in memory; each item knows how to put back what
+// was recycled.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace Microsoft.SharePoint
 {
+    /// <summary>What a recycle-bin item holds (the members that are recycled here).</summary>
+    public enum SPRecycleBinItemType
+    {
+        ListItem = 3,
+        List = 4
+    }
+
     public class SPRecycleBinItem
     {
         private readonly Guid id = Guid.NewGuid();
         private readonly Action restore;
 
-        internal SPRecycleBinItem(Action restore)
+        internal SPRecycleBinItem(string title, SPRecycleBinItemType itemType, Action restore)
         {
+            Title = title;
+            ItemType = itemType;
             this.restore = restore;
         }
 
@@ -20,19 +31,24 @@ namespace Microsoft.SharePoint
             get { return id; }
         }
 
+        /// <summary>The recycled list's or item's title.</summary>
+        public string Title { get; private set; }
+
+        public SPRecycleBinItemType ItemType { get; private set; }
+
         internal void Restore()
         {
             restore();
         }
     }
 
-    public class SPRecycleBinItemCollection
+    public class SPRecycleBinItemCollection : IEnumerable
     {
         private readonly List<SPRecycleBinItem> items = new List<SPRecycleBinItem>();
 
-        internal Guid Add(Action restore)
+        internal Guid Add(string title, SPRecycleBinItemType itemType, Action restore)
         {
-            SPRecycleBinItem item = new SPRecycleBinItem(restore);
+            SPRecycleBinItem item = new SPRecycleBinItem(title, itemType, restore);
             items.Add(item);
             return item.ID;
         }
@@ -64,6 +80,11 @@ namespace Microsoft.SharePoint
                 items.Remove(item);
                 item.Restore();
             }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return items.GetEnumerator();
         }
     }
 }

@@ -76,11 +76,25 @@ namespace Microsoft.SharePoint
         /// <summary>Opens the web at a server-relative or site-relative URL.</summary>
         public SPWeb OpenWeb(string strUrl)
         {
+            return OpenWeb(strUrl, true);
+        }
+
+        /// <summary>
+        /// Opens the web at a server-relative or site-relative URL; with requireExactUrl false, the
+        /// deepest existing web on that URL.
+        /// </summary>
+        public SPWeb OpenWeb(string strUrl, bool requireExactUrl)
+        {
             string rest = strUrl ?? string.Empty;
             string rootPath = rootWeb.ServerRelativeUrl.TrimEnd('/');
             if (rootPath.Length > 0 && rest.StartsWith(rootPath, StringComparison.OrdinalIgnoreCase))
                 rest = rest.Substring(rootPath.Length);
             SPWeb web = rootWeb.FindWeb(rest);
+            while (web == null && !requireExactUrl)
+            {
+                rest = rest.Substring(0, Math.Max(0, rest.LastIndexOf('/')));
+                web = rootWeb.FindWeb(rest);
+            }
             if (web == null)
                 throw new System.IO.FileNotFoundException("There is no Web named \"" + strUrl + "\".");
             return web;

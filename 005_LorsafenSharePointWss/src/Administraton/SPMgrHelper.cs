@@ -30,25 +30,26 @@ namespace Lorsafen.SharePoint.Wss.Administraton
                 TimeSpan timeOut = new TimeSpan( 0, 0, 60 );
 
                 // instantiate the control object for the timer service
-                ServiceController sc = new ServiceController( "SPTimerV3" );
-
-                // check if already running
-                if ( sc.Status == ServiceControllerStatus.Running )
+                using ( ServiceController sc = new ServiceController( "SPTimerV3" ) )
                 {
-                    // Already running needs no start call, which would otherwise throw for a
-                    // running service.
+                    // check if already running
+                    if ( sc.Status == ServiceControllerStatus.Running )
+                    {
+                        // Already running needs no start call, which would otherwise throw for a
+                        // running service.
+                        TraceHelper.TraceMethodEnd( TraceSwitch, "SPMgrHelper", "EnsureTimerServiceStarted" );
+                        return true;
+                    }
+
+                    // start and wait for timer service to start
+                    sc.Start();
+                    // Start alone returns before the service is up; waiting up to 60 seconds makes a
+                    // true result mean Running. A timeout throws and is reported as false.
+                    sc.WaitForStatus( ServiceControllerStatus.Running , timeOut );
+
                     TraceHelper.TraceMethodEnd( TraceSwitch, "SPMgrHelper", "EnsureTimerServiceStarted" );
                     return true;
                 }
-
-                // start and wait for timer service to start
-                sc.Start();
-                // Start alone returns before the service is up; waiting up to 60 seconds makes a
-                // true result mean Running. A timeout throws and is reported as false.
-                sc.WaitForStatus( ServiceControllerStatus.Running , timeOut );
-
-                TraceHelper.TraceMethodEnd( TraceSwitch, "SPMgrHelper", "EnsureTimerServiceStarted" );
-                return true;
             }
             catch ( Exception ex )
             {
@@ -140,26 +141,27 @@ namespace Lorsafen.SharePoint.Wss.Administraton
             try
             {
                 // get the registry key
-                RegistryKey pKey = Registry.LocalMachine.OpenSubKey( REGISTRY_KEY );
-
-                if ( pKey != null )
+                using ( RegistryKey pKey = Registry.LocalMachine.OpenSubKey( REGISTRY_KEY ) )
                 {
-                    // get build value
-                    string buildVersion = pKey.GetValue( "BuildVersion" ) as string;
-                    // A missing or non-string BuildVersion value counts as not installed.
-                    if ( buildVersion != null )
+                    if ( pKey != null )
                     {
-                        // get version from value
-                        Version version = new Version( buildVersion );
-
-                        // check build: we deploy to every pre-release build, as well as official RTM releases
-                        // since the latter are not identifiable to us, we check for the major version only
-                        // which will be 12 (for MOSS 2007).
-                        if ( version.Major == 12 )
+                        // get build value
+                        string buildVersion = pKey.GetValue( "BuildVersion" ) as string;
+                        // A missing or non-string BuildVersion value counts as not installed.
+                        if ( buildVersion != null )
                         {
-                            // This early return skips the method-end trace that the false path
-                            // records.
-                            return true;
+                            // get version from value
+                            Version version = new Version( buildVersion );
+
+                            // check build: we deploy to every pre-release build, as well as official RTM releases
+                            // since the latter are not identifiable to us, we check for the major version only
+                            // which will be 12 (for MOSS 2007).
+                            if ( version.Major == 12 )
+                            {
+                                // This early return skips the method-end trace that the false path
+                                // records.
+                                return true;
+                            }
                         }
                     }
                 }
@@ -198,20 +200,21 @@ namespace Lorsafen.SharePoint.Wss.Administraton
             try
             {
                 // get the registry key
-                RegistryKey pKey = Registry.LocalMachine.OpenSubKey( REGISTRY_KEY );
-
-                // check the key
-                if ( pKey != null )
+                using ( RegistryKey pKey = Registry.LocalMachine.OpenSubKey( REGISTRY_KEY ) )
                 {
-                    object oValue = pKey.GetValue( "SharePoint" );
-
-                    // Equals on the object compares against the exact string "Installed",
-                    // case-sensitively; a value of another type never matches.
-                    if ( oValue != null && oValue.Equals( "Installed" ) )
+                    // check the key
+                    if ( pKey != null )
                     {
-                        // found the value - return true
-                        TraceHelper.TraceMethodEnd( TraceSwitch, "SPMgrHelper", "IsWssInstalled" );
-                        return true;
+                        object oValue = pKey.GetValue( "SharePoint" );
+
+                        // Equals on the object compares against the exact string "Installed",
+                        // case-sensitively; a value of another type never matches.
+                        if ( oValue != null && oValue.Equals( "Installed" ) )
+                        {
+                            // found the value - return true
+                            TraceHelper.TraceMethodEnd( TraceSwitch, "SPMgrHelper", "IsWssInstalled" );
+                            return true;
+                        }
                     }
                 }
 

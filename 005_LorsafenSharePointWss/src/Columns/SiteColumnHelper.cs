@@ -127,7 +127,7 @@ namespace Lorsafen.SharePoint.Wss.Columns
                 SPContentType contentType = web.ContentTypes[ctId];
                 if (contentType == null)
                 {
-                    TraceHelper.TraceError(TraceSwitch, "SiteColumnHelper", "Failed to get the content type : ", contentTypeName);
+                    TraceHelper.TraceError(TraceSwitch, "SiteColumnHelper", "Failed to get the content type : {0}", contentTypeName);
                     return false;
                 }
 
@@ -209,7 +209,7 @@ namespace Lorsafen.SharePoint.Wss.Columns
             }
             catch (Exception ex)
             {
-                TraceHelper.TraceError(TraceSwitch, "SiteColumnHelper", "Failed to remove column from the content type", ex);
+                TraceHelper.TraceError(TraceSwitch, "SiteColumnHelper", "Failed to remove column from the content type : {0}", ex);
             }
 
             TraceHelper.TraceMethodEnd(TraceSwitch, "SiteColumnHelper", "RemoveSiteColumnFromContentType");

@@ -31,8 +31,7 @@ namespace Lorsafen.SharePoint.Wss.ContentMigration
         /// </summary>
         private bool deleteDestinationWeb;
         /// <summary>
-        /// Read by OnImported. It is set only in ImportToWeb, so for ImportToList it keeps whatever
-        /// value an earlier ImportToWeb on this instance left, and false on a new instance.
+        /// Read by OnImported. ImportToList and ImportToWeb set it from their import settings.
         /// </summary>
         private bool makeInternalLinksRelative;
         #region Export
@@ -230,9 +229,8 @@ namespace Lorsafen.SharePoint.Wss.ContentMigration
             // Must be set before Run, because OnImportStarted reads it when the Started event is
             // raised.
             this.importList = destinationList;
+            this.makeInternalLinksRelative = importSettings.MakeInternalLinksRelative;
 
-            // ImportToList does not copy MakeInternalLinksRelative, so OnImported rewrites links
-            // only when this instance's flag was set earlier.
             SPImportSettings settings = new SPImportSettings();
             InitImportSettings(importSettings, destSiteUrl, settings, destWebUrl);
 
@@ -389,54 +387,61 @@ namespace Lorsafen.SharePoint.Wss.ContentMigration
 
             SPListItem listItem = null;
             SPImport import = sender as SPImport;
-            // Skips items whose source URL contains "masterpage" in any letter case.
-            if (eventArgs.Type == SPDeploymentObjectType.ListItem && !eventArgs.SourceUrl.ToLower().Contains("masterpage"))
+            try
             {
-                string destWebName = GetSourceWebName(eventArgs.TargetUrl);
-
-                eventArgs.TargetUrl.Replace(destWebName, "");
-                // The site and web opened here are disposed in the checks after the if block. An
-                // exception thrown outside the try would skip that disposal.
-                site = new SPSite(import.Settings.SiteUrl);
-                web = site.OpenWeb(destWebName);
-
-                listItem = web.GetListItem(eventArgs.TargetUrl);
-
-                if (null != listItem)
+                // Skips items whose source URL contains "masterpage" in any letter case.
+                if (eventArgs.Type == SPDeploymentObjectType.ListItem && !eventArgs.SourceUrl.ToLower().Contains("masterpage"))
                 {
-                    int forwardLinksCount = 0;
+                    string destWebName = GetSourceWebName(eventArgs.TargetUrl);
 
-                    try
+                    eventArgs.TargetUrl.Replace(destWebName, "");
+                    // The site and web opened here are disposed in the finally block, also when
+                    // OpenWeb or GetListItem throws. destWebName is the item's web or a folder below
+                    // it (a list under Lists, or a subfolder), so the nearest web is opened.
+                    site = new SPSite(import.Settings.SiteUrl);
+                    web = site.OpenWeb(destWebName, false);
+
+                    listItem = web.GetListItem(eventArgs.TargetUrl);
+
+                    if (null != listItem)
                     {
-                        forwardLinksCount = listItem.ForwardLinks.Count;
+                        int forwardLinksCount = 0;
 
-                        // Iterates from the last link back to the first, so replacing a link does
-                        // not shift the indexes still to be visited.
-                        for (int i = forwardLinksCount - 1; i >= 0; i--)
+                        try
                         {
-                            SPLink link = listItem.ForwardLinks[i];
-                            if (link.IsInternal)
+                            forwardLinksCount = listItem.ForwardLinks.Count;
+
+                            // Iterates from the last link back to the first, so replacing a link does
+                            // not shift the indexes still to be visited.
+                            for (int i = forwardLinksCount - 1; i >= 0; i--)
                             {
-                                string existing = link.Url;
-                                Trace.TraceVerbose(Logging.UrlReplacing, link.Url, link.ServerRelativeUrl);
-                                // Replaces the absolute URL with its server-relative form.
-                                listItem.ReplaceLink(link.Url, link.ServerRelativeUrl);
+                                SPLink link = listItem.ForwardLinks[i];
+                                if (link.IsInternal)
+                                {
+                                    string existing = link.Url;
+                                    Trace.TraceVerbose(Logging.UrlReplacing, link.Url, link.ServerRelativeUrl);
+                                    // Replaces the absolute URL with its server-relative form.
+                                    listItem.ReplaceLink(link.Url, link.ServerRelativeUrl);
+                                }
                             }
                         }
-                    }
-                    catch
-                    {
-                        Trace.TraceWarning("SPListItem.ForwardLinkds.Count through an exception for this item '{0}'", listItem.Url);
+                        catch
+                        {
+                            Trace.TraceWarning("SPListItem.ForwardLinkds.Count through an exception for this item '{0}'", listItem.Url);
+                        }
                     }
                 }
             }
-            if (null != web)
+            finally
             {
-                web.Dispose();
-            }
-            if (null != site)
-            {
-                site.Dispose();
+                if (null != web)
+                {
+                    web.Dispose();
+                }
+                if (null != site)
+                {
+                    site.Dispose();
+                }
             }
         }
 
@@ -453,11 +458,11 @@ namespace Lorsafen.SharePoint.Wss.ContentMigration
             foreach (SPImportObject obj in rootObjects)
             {
                 // Deletion happens only for Web root objects and only when deleteDestinationWeb is
-                // set. The target URL is the parent URL joined with the source URL, with "//"
-                // collapsed to "/".
+                // set. The target URL is importWeb's URL, where the import lands, joined with the
+                // source web's name, with "//" collapsed to "/".
                 if (obj.Type == SPDeploymentObjectType.Web && deleteDestinationWeb)
                 {
-                    string destWebUrl = obj.TargetParentUrl + obj.SourceUrl;
+                    string destWebUrl = importWeb.ServerRelativeUrl + "/" + GetSourceListName(obj.SourceUrl);
                     destWebUrl = destWebUrl.Replace("//", "/");
                     using (SPSite site = new SPSite(import.Settings.SiteUrl))
                     {

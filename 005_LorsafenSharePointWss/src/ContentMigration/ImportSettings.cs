@@ -24,7 +24,7 @@ namespace Lorsafen.SharePoint.Wss.ContentMigration
 
         public bool IncludeSecurity { get; set; }
 
-        /// <summary>Read by web imports: imported items' internal links are made server-relative.</summary>
+        /// <summary>Read by list and web imports: imported items' internal links are made server-relative.</summary>
         public bool MakeInternalLinksRelative { get; set; }
     }
 }

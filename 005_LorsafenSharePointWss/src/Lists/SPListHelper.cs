@@ -13,6 +13,7 @@ using Lorsafen.Utils;
 using System.Xml;
 using System.Xml.Xsl;
 using System.Text;
+using System.Security;
 
 namespace Lorsafen.SharePoint.Wss.Lists
 {
@@ -182,8 +183,8 @@ namespace Lorsafen.SharePoint.Wss.Lists
                         return existingListGuid;
                     
                     TraceHelper.TraceVerbose(TraceSwitch, "SPListHelper", "Deleting Existing List");
-                    // This DeleteList overload swallows its own exceptions. If the delete fails,
-                    // the Lists.Add call below may then fail on the duplicate name.
+                    // This DeleteList overload traces a failed delete and passes it on, so the
+                    // Lists.Add call below never meets the duplicate name.
                     DeleteList(web, existingListGuid);
                 }
 
@@ -233,11 +234,11 @@ namespace Lorsafen.SharePoint.Wss.Lists
                 StringCollection viewFields = new StringCollection();
 
                 for (int i = 0; i < list.Fields.Count; i++)
-                    viewFields.Add(list.Fields[i].Title);
+                    viewFields.Add(list.Fields[i].InternalName);
 
 
                 // The new view takes every field in the list, including hidden and system fields,
-                // listed by display title. It copies the default view's query, row limit and
+                // listed by internal name. It copies the default view's query, row limit and
                 // paging. Errors are logged and null is returned.
                 listView = list.Views.Add(listViewName,
                     viewFields,
@@ -276,6 +277,7 @@ namespace Lorsafen.SharePoint.Wss.Lists
         "Error found in SPListHelper.DeleteList. " +
         "Error ToString() : '{0}'",
         x.ToString());
+                throw;
             }
         }
 
@@ -293,9 +295,8 @@ namespace Lorsafen.SharePoint.Wss.Lists
 
             try
             {
-                // A missing list gives Guid.Empty here. The item branch then fails validation and
-                // the error is swallowed by the catch below, so this method never reports failure
-                // to the caller.
+                // A missing list gives Guid.Empty here. The item branch then fails validation, and
+                // the catch below traces the error and passes it on to the caller.
                 Guid listGuid = GetListGuid(web, listName);
 
                 if (listItemsOnly)
@@ -313,6 +314,7 @@ namespace Lorsafen.SharePoint.Wss.Lists
         "Error found in SPListHelper.DeleteList. " +
         "Error ToString() : '{0}'",
         x.ToString());
+                throw;
             }
         }
 
@@ -386,10 +388,11 @@ namespace Lorsafen.SharePoint.Wss.Lists
 
             recyleBinGuids = new Guid[itemCount];
 
-            // Items are recycled by ascending index, and the result array is sized from the count
-            // taken before the loop. Slot i of the returned array holds the recycle-bin id of the
-            // i-th item in that original order.
-            for (int i = 0; i < itemCount; i++)
+            // Items are recycled by descending index, because each recycle takes its item out of
+            // the collection, and the result array is sized from the count taken before the loop.
+            // Slot i of the returned array holds the recycle-bin id of the i-th item in that
+            // original order.
+            for (int i = itemCount - 1; i >= 0; i--)
                 recyleBinGuids[i] = items[i].Recycle();
 
             TraceHelper.TraceMethodEnd(TraceSwitch, "SPListHelper", "RecycleListItems");
@@ -405,14 +408,17 @@ namespace Lorsafen.SharePoint.Wss.Lists
 
             try
             {
-                SPList list = GetList(web, listName);
-
-                if (list != null)
+                // A recycled list is no longer among the web's lists: its recycle-bin item is
+                // found by the list's title and restored by that item's id. Failures are logged
+                // and swallowed.
+                foreach (SPRecycleBinItem item in web.RecycleBin)
                 {
-                    // The list's own ID is passed as the recycle-bin item id. Failures are logged
-                    // and swallowed.
-                    Guid[] ids = { list.ID };
-                    web.RecycleBin.Restore(ids);
+                    if (item.ItemType == SPRecycleBinItemType.List && item.Title.Equals(listName, StringComparison.OrdinalIgnoreCase))
+                    {
+                        Guid[] ids = { item.ID };
+                        web.RecycleBin.Restore(ids);
+                        break;
+                    }
                 }
 
                 TraceHelper.TraceMethodEnd(TraceSwitch, "SPListHelper", "RestoreList");
@@ -545,7 +551,7 @@ namespace Lorsafen.SharePoint.Wss.Lists
                         listItemsBuilder.Append("<Row>");
 
                         foreach (SPField field in item.Fields)
-                            listItemsBuilder.Append("<Field Name=\"" + field.Title + "\">" + item[field.Title] + "</Field>");
+                            listItemsBuilder.Append("<Field Name=\"" + SecurityElement.Escape(field.Title) + "\">" + SecurityElement.Escape(Convert.ToString(item[field.Title])) + "</Field>");
 
                         listItemsBuilder.Append("</Row>");
                     }
@@ -647,29 +653,25 @@ namespace Lorsafen.SharePoint.Wss.Lists
                 TraceHelper.TraceVerbose(TraceSwitch, "SPListHelper", "Opening Site with this listURL " + listURL);
 
 
-                // The SPSite and SPWeb are disposed on leaving this block, yet the SPList returned
-                // still belongs to that disposed web. Every failure, including a list that cannot
-                // be found, is logged and comes back as null.
-                using (SPSite site = new SPSite(listURL))
+                // The SPSite and SPWeb are left open, because the SPList returned belongs to that
+                // web and is used after this method returns. Every failure, including a list that
+                // cannot be found, is logged and comes back as null.
+                SPSite site = new SPSite(listURL);
+
+                TraceHelper.TraceVerbose(TraceSwitch, "SPListHelper", "Opening Web on site");
+
+                SPWeb webToFind = site.OpenWeb();
+
+                TraceHelper.TraceVerbose(TraceSwitch, "SPListHelper", "Getting List for this Url " + listURL);
+
+                SPList foundList = webToFind.GetList(listURL);
+
+                if (foundList == null)
+                    throw new ApplicationException("Failed to get the list : " + listURL);
+                else
                 {
-
-                    TraceHelper.TraceVerbose(TraceSwitch, "SPListHelper", "Opening Web on site");
-
-                    using (SPWeb webToFind = site.OpenWeb())
-                    {
-
-                        TraceHelper.TraceVerbose(TraceSwitch, "SPListHelper", "Getting List for this Url " + listURL);
-
-                        SPList foundList = webToFind.GetList(listURL);
-
-                        if (foundList == null)
-                            throw new ApplicationException("Failed to get the list : " + listURL);
-                        else
-                        {
-                            TraceHelper.TraceMethodEnd(TraceSwitch, "SPListHelper", "GetList");
-                            return foundList;
-                        }
-                    }
+                    TraceHelper.TraceMethodEnd(TraceSwitch, "SPListHelper", "GetList");
+                    return foundList;
                 }
             }
             catch (Exception ex)
@@ -1063,7 +1065,7 @@ namespace Lorsafen.SharePoint.Wss.Lists
                 ValidationHelper.VerifySerializableArgument(value, "value");
                 // An existing key is removed first because Properties.Add on a key that already
                 // exists would fail. This makes AddProperty act as add-or-replace. Errors are
-                // logged and swallowed, so a failed save is silent to the caller.
+                // logged and passed on, so a failed save reaches the caller.
                 if (list.RootFolder.Properties.ContainsKey(name)) RemoveProperty(list, name);
                 list.RootFolder.Properties.Add(name, value);
                 list.RootFolder.Update();
@@ -1071,6 +1073,7 @@ namespace Lorsafen.SharePoint.Wss.Lists
             catch (Exception ex)
             {
                 TraceHelper.TraceException(TraceSwitch, "SPListHelper", "SPListHelper.SaveProperty", ex);
+                throw;
             }
             finally
             {
@@ -1129,7 +1132,7 @@ namespace Lorsafen.SharePoint.Wss.Lists
                 if (fieldToRemove != null)
                 {
                     InternalName = fieldToRemove.InternalName;
-                    fields.Delete(fieldName);
+                    fields.Delete(InternalName);
                 }
             }
             catch (Exception ex)
@@ -1267,7 +1270,8 @@ namespace Lorsafen.SharePoint.Wss.Lists
             foreach (SPEventReceiverDefinition definition in col)
             {
                 // Assembly and class names are compared ignoring case.
-                if (definition.Assembly.Equals(assemblyName, StringComparison.OrdinalIgnoreCase) &&
+                if (definition.Type == eventReceiverType &&
+                    definition.Assembly.Equals(assemblyName, StringComparison.OrdinalIgnoreCase) &&
                     definition.Class.Equals(className, StringComparison.OrdinalIgnoreCase))
                 {
                     eventToRemove = definition.Id;
@@ -1284,8 +1288,8 @@ namespace Lorsafen.SharePoint.Wss.Lists
                     eventToRemove,
                     list.Title);
 
-                // Only the first receiver matching both assembly and class is removed. The
-                // eventReceiverType argument plays no part in the match.
+                // Only the first receiver of that type matching both assembly and class is
+                // removed.
                 col[eventToRemove].Delete();
             }
 

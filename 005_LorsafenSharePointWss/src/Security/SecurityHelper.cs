@@ -314,8 +314,8 @@ namespace Lorsafen.SharePoint.Wss.Security
 						return member;
 				}
 				
-				// When no member matches, the exception thrown here is caught by the handler
-				// below, which returns null after tracing it.
+				// When no member matches, the exception thrown here is traced by the handler
+				// below and passed on to the caller.
 				if (throwExceptionWhenNotFound)
 				{
 					throw new UserNotFoundException("Cannot locate user in the SPWeb.SiteUsers collection.", user);
@@ -327,6 +327,7 @@ namespace Lorsafen.SharePoint.Wss.Security
 			{
 				TraceHelper.TraceException(TraceSwitch,"SecurityHelper", "GetUserAsMember", ex);
 				TraceHelper.TraceMethodEnd(TraceSwitch,"SecurityHelper","GetUserAsMember");				
+				if (ex is UserNotFoundException) throw;
 			}
 			return null;
 		} //end GetUserAsMember

@@ -81,7 +81,7 @@ namespace Lorsafen.SharePoint.Wss.Solutions
                 {
                     TraceHelper.TraceVerbose(TraceSwitch, "SolutionHelper", "Solution Job Exists");
 
-                    if (solution.JobStatus == SPRunningJobStatus.Failed)
+                    if (solution.JobStatus == SPRunningJobStatus.Initialized)
                         throw new Exception("A deployment job already running for this solution.");
 
                     SPJobDefinition jobDef = null;
@@ -520,8 +520,11 @@ namespace Lorsafen.SharePoint.Wss.Solutions
 
                     if (webApplicationCollection.Count == 0)
                     {
-                        SPWebApplication app = SPWebService.AdministrationService.WebApplications.GetEnumerator().Current;
-                        if (app == null) app = SPWebService.ContentService.WebApplications.GetEnumerator().Current;
+                        IEnumerator<SPWebApplication> apps = SPWebService.AdministrationService.WebApplications.GetEnumerator();
+                        SPWebApplication app = apps.MoveNext() ? apps.Current : null;
+                        apps = SPWebService.ContentService.WebApplications.GetEnumerator();
+                        if (app == null && apps.MoveNext()) app = apps.Current;
+                        webApplicationCollection.Add(app);
                     }
 
                     solution.Deploy(Immediately, true, webApplicationCollection, true);

@@ -100,9 +100,9 @@ namespace Lorsafen.SharePoint.Wss.WebApplications
 			// configure the server in which the new database lives.
 			if (string.IsNullOrEmpty(databaseServer))
 			{
-				// With no server given, the database server defaults to the host of the builder's
-				// default zone URI, so the farm's default host must be able to reach SQL.
-				builder.DatabaseServer = builder.DefaultZoneUri.Host;
+				// With no server given, the database server defaults to the farm's default database
+				// server, which may be another machine than the web front end.
+				builder.DatabaseServer = SPWebService.ContentService.DefaultDatabaseInstance.NormalizedDataSource;
 			}
 			else
 			{
@@ -256,9 +256,9 @@ namespace Lorsafen.SharePoint.Wss.WebApplications
 		{
 			TraceHelper.TraceMethodStart(TraceSwitch, STR_ClassName, "GetExtendedSite");
 
-			SPIisSettings siteSettings = webApp.IisSettings[zone];
-
 			ValidationHelper.VerifyObjectArgument(webApp, "webApp");
+
+			SPIisSettings siteSettings = webApp.IisSettings[zone];
 
 			TraceHelper.TraceMethodEnd(TraceSwitch, STR_ClassName, "GetExtendedSite");
 

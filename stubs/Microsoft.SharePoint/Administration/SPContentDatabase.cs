@@ -10,15 +10,19 @@ namespace Microsoft.SharePoint.Administration
         private readonly string name;
         internal SPContentDatabaseCollection Owner;
 
-        internal SPContentDatabase(string name)
+        internal SPContentDatabase(string name, string normalizedDataSource)
         {
             this.name = name;
+            NormalizedDataSource = normalizedDataSource;
         }
 
         public string Name
         {
             get { return name; }
         }
+
+        /// <summary>The database server it is on.</summary>
+        public string NormalizedDataSource { get; private set; }
 
         /// <summary>Drops the database: its web application no longer has it.</summary>
         public void Unprovision()

@@ -1,5 +1,6 @@
-// Stand-in for Microsoft.SharePoint.Administration.SPFarm and SPWebService (stubs/): the one
-// in-memory farm of the process and its web services.
+// Stand-in for Microsoft.SharePoint.Administration.SPFarm, SPWebService and
+// SPDatabaseServiceInstance (stubs/): the one in-memory farm of the process, its web services and
+// its database server.
 using System.Collections;
 
 namespace Microsoft.SharePoint.Administration
@@ -40,6 +41,7 @@ namespace Microsoft.SharePoint.Administration
         private static readonly SPWebService contentService = new SPWebService();
         private static readonly SPWebService administrationService = new SPWebService();
         private readonly SPWebApplicationCollection webApplications = new SPWebApplicationCollection();
+        private readonly SPDatabaseServiceInstance defaultDatabaseInstance = new SPDatabaseServiceInstance("SQL01");
 
         private SPWebService()
         {
@@ -64,5 +66,22 @@ namespace Microsoft.SharePoint.Administration
         {
             get { return SPFarm.Local; }
         }
+
+        /// <summary>The SQL instance new content databases go to: the farm's, on a machine of its own.</summary>
+        public SPDatabaseServiceInstance DefaultDatabaseInstance
+        {
+            get { return defaultDatabaseInstance; }
+        }
+    }
+
+    public class SPDatabaseServiceInstance
+    {
+        internal SPDatabaseServiceInstance(string normalizedDataSource)
+        {
+            NormalizedDataSource = normalizedDataSource;
+        }
+
+        /// <summary>The server (and instance) name that connections name.</summary>
+        public string NormalizedDataSource { get; private set; }
     }
 }

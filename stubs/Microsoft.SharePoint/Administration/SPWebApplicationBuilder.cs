@@ -59,7 +59,7 @@ namespace Microsoft.SharePoint.Administration
             DirectoryInfo path = RootDirectory ?? new DirectoryInfo(@"C:\Inetpub\wwwroot\wss\VirtualDirectories\" + uri.Port);
             webApp.IisSettings.Add(SPUrlZone.Default, new SPIisSettings(webApp.Name, AllowAnonymousAccess, UseNTLMExclusively, serverBinding, null, path));
             webApp.AlternateUrls.SetResponseUrl(new SPAlternateUrl(uri, SPUrlZone.Default));
-            webApp.ContentDatabases.Add(new SPContentDatabase(DatabaseName));
+            webApp.ContentDatabases.Add(new SPContentDatabase(DatabaseName, DatabaseServer));
             SPWebService.ContentService.WebApplications.Add(webApp);
             return webApp;
         }
