@@ -19,7 +19,7 @@ namespace Microsoft.Office.Server.Search.Administration
 
         public ScopeDisplayGroup Create(string name, string description, Uri owningSite, bool displayInAdminUI)
         {
-            if (context.DisplayGroupList.Exists(g => g.OwningSiteUrl.Equals(owningSite) && g.Name.Equals(name, StringComparison.OrdinalIgnoreCase)))
+            if (Scopes.FindDisplayGroup(context, owningSite, name) != null)
                 throw new InvalidOperationException("A display group named '" + name + "' already exists.");
             ScopeDisplayGroup group = new ScopeDisplayGroup(name, owningSite);
             context.DisplayGroupList.Add(group);

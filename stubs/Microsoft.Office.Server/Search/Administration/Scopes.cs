@@ -41,7 +41,7 @@ namespace Microsoft.Office.Server.Search.Administration
         /// <summary>The site's display group of that name; throws ScopeNotFoundException where there is none.</summary>
         public ScopeDisplayGroup GetDisplayGroup(Uri owningSite, string name)
         {
-            ScopeDisplayGroup group = context.DisplayGroupList.Find(g => g.OwningSiteUrl.Equals(owningSite) && g.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            ScopeDisplayGroup group = FindDisplayGroup(context, owningSite, name);
             if (group == null)
                 throw new ScopeNotFoundException("The display group '" + name + "' does not exist.");
             return group;
@@ -55,6 +55,11 @@ namespace Microsoft.Office.Server.Search.Administration
         /// <summary>Changes are made on the in-memory state as they happen: nothing is left to save.</summary>
         public void Update()
         {
+        }
+
+        internal static ScopeDisplayGroup FindDisplayGroup(SearchContext context, Uri owningSite, string name)
+        {
+            return context.DisplayGroupList.Find(g => g.OwningSiteUrl.Equals(owningSite) && g.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
         }
 
         private Scope Find(Uri owningSite, string name)
