@@ -4,7 +4,6 @@ using System.Collections;
 using System.IO;
 using System.Text;
 using Lorsafen.Saf.Actions.Entities;
-using Lorsafen.Saf.Actions.Utils;
 using Lorsafen.Saf.Attributes;
 using Lorsafen.Saf.Engine;
 using Lorsafen.Utils;
