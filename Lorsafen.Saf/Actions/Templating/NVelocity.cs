@@ -96,7 +96,6 @@ namespace Lorsafen.Saf.Actions.Templating
         private VelocityContext GetVelocityContext(NVelocityInfo entity,SafContext context )
         {
             VelocityContext myVelocityContext = new VelocityContext();
-            string key;
 
             if (entity.IncludeSafProperties.HasValue)
             {
@@ -104,17 +103,15 @@ namespace Lorsafen.Saf.Actions.Templating
                 {
                     // Shared properties go in first so that a step property with the same key
                     // overwrites them in the context.
-                    foreach (string s in context.ActionProperties.Keys)
+                    foreach (string key in context.ActionProperties.Keys)
                     {
-                        key = s;                        
                         myVelocityContext.Put(key, context.ActionProperties[key]);
                     }                    
                 }
             }
 
-            foreach (string s in entity.Properties.Keys)
+            foreach (string key in entity.Properties.Keys)
             {
-                key = s;
                 myVelocityContext.Put(key, entity.Properties[key]);
             }
 
