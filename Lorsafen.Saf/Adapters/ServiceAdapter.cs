@@ -84,8 +84,7 @@ namespace Lorsafen.Saf.Adapters
         /// </summary>
         protected override Lorsafen.Saf.Engine.IMacro GetMacro(SafContext ctx)
         {
-            IMacro macro = MacroEngine.CreateFromFile(this.instanceFileName, ctx);
-            return macro;
+            return MacroEngine.CreateFromFile(this.instanceFileName, ctx);
         }
 
 
