@@ -33,7 +33,7 @@ namespace Lorsafen.Saf.Engine.Factory.Spring
         #endregion
 
         #region Public Delegates
-        public delegate void PublicationHandler(string variableName, ObjectPublication publication);
+        public delegate void PublicationHandler(string objectName, ObjectPublication publication);
         public delegate void SubscriptionHandler(string variableName, VariableSubscription subscription);
         #endregion
 
@@ -123,8 +123,6 @@ namespace Lorsafen.Saf.Engine.Factory.Spring
 
             if (!String.IsNullOrEmpty(variableName))
             {
-                // The first argument passed here is the variable name, which becomes the
-                // publication's value parameter.
                 RegisterPublication(variableName, propName, definitionName);
                 return true;
             }
@@ -174,13 +172,13 @@ namespace Lorsafen.Saf.Engine.Factory.Spring
             return null;
         }
         
-        private void RegisterPublication(string propValue, string propName, string definitionName)
+        private void RegisterPublication(string variableName, string propName, string definitionName)
         {
             if (registerPublication != null)
             {
                 // The handler receives the definition name; instance and value stay null until the
                 // object is registered and resolved.
-                registerPublication(definitionName, new ObjectPublication(propValue, propName, null, null));
+                registerPublication(definitionName, new ObjectPublication(variableName, propName, null, null));
             }
        }
 
