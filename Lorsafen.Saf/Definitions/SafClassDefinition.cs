@@ -316,15 +316,15 @@ namespace Lorsafen.Saf.Definitions
                 propertyDef.ParentPropertyDefinition = parentPropertyDef;
                 if (propertyDef.GenericTypeClassDefinition != null)
                 {
-                    foreach (KeyValuePair<string, SafPropertyDefinition> kvp1 in propertyDef.GenericTypeClassDefinition.Properties)
+                    foreach (KeyValuePair<string, SafPropertyDefinition> genericProperty in propertyDef.GenericTypeClassDefinition.Properties)
                     {
                         // Each generic argument is reassigned once per property of the generic
                         // class definition. The property enumerated last is the parent that
                         // remains.
-                        foreach (KeyValuePair<string, SafClassDefinition> kvp2 in propertyDef.GenericTypeArguments)
+                        foreach (KeyValuePair<string, SafClassDefinition> typeArgument in propertyDef.GenericTypeArguments)
                         {
-                            if (kvp2.Value != null)
-                                kvp2.Value.AssignParent(kvp1.Value);
+                            if (typeArgument.Value != null)
+                                typeArgument.Value.AssignParent(genericProperty.Value);
                         }
                     }
 
@@ -596,15 +596,15 @@ namespace Lorsafen.Saf.Definitions
         /// </summary>
         private void RemoveDuplicateNodesAndAddDefaults(string macroXml, XmlDocument doc)
         {
-            XmlNamespaceManager root = new XmlNamespaceManager(doc.NameTable);
-            root.AddNamespace("ms", "http://schemas.microsoft.com/developer/msbuild/2003");
+            XmlNamespaceManager namespaceManager = new XmlNamespaceManager(doc.NameTable);
+            namespaceManager.AddNamespace("ms", "http://schemas.microsoft.com/developer/msbuild/2003");
                 
             doc.LoadXml(macroXml);
             List<string> items = new System.Collections.Generic.List<string>();
             // go through each node and see if the node already exists, 
             if (doc.DocumentElement != null)
             {
-                XmlNode macros = doc.DocumentElement.SelectSingleNode("/ms:Project/ms:ItemGroup/ms:Macros", root);
+                XmlNode macros = doc.DocumentElement.SelectSingleNode("/ms:Project/ms:ItemGroup/ms:Macros", namespaceManager);
                 if (macros == null)
                     return;
                 // Walking backwards keeps the remaining indices valid while children are removed.
@@ -662,8 +662,8 @@ namespace Lorsafen.Saf.Definitions
         /// <param name="doc"></param>
         private void RemoveDuplicateAttributes(string macroXml, XmlDocument doc)
         {
-            XmlNamespaceManager root = new XmlNamespaceManager(doc.NameTable);
-            root.AddNamespace("ms", "http://schemas.microsoft.com/sharepoint/");
+            XmlNamespaceManager namespaceManager = new XmlNamespaceManager(doc.NameTable);
+            namespaceManager.AddNamespace("ms", "http://schemas.microsoft.com/sharepoint/");
 
             try
             {
@@ -678,7 +678,7 @@ namespace Lorsafen.Saf.Definitions
             // go through each node and see if the node already exists, 
             if (doc.DocumentElement != null)
             {
-                XmlNode macros = doc.DocumentElement.SelectSingleNode("/ms:Feature/ms:Properties", root);
+                XmlNode macros = doc.DocumentElement.SelectSingleNode("/ms:Feature/ms:Properties", namespaceManager);
 
                 // Same backward walk as the MSBuild version: the last Property with a given Key
                 // wins. The header's MacroFile and InstanceId entries come first, so a same-key
