@@ -812,12 +812,12 @@ namespace Lorsafen.Saf.Definitions
         public string ToFeature(bool escapeChars)
         {
             string result = ToFeatureWithoutHeader();
-            string tmp = this.FeatureXmlHeader() + result + this.FeatureXmlFooter();
+            string featureXml = this.FeatureXmlHeader() + result + this.FeatureXmlFooter();
 
             // Format XmlDoc
             // Remove duplicate Settings values
             XmlDocument xmlDoc = new XmlDocument();
-            RemoveDuplicateAttributes(tmp, xmlDoc);
+            RemoveDuplicateAttributes(featureXml, xmlDoc);
             result = xmlDoc.OuterXml;
 
             if (escapeChars)
