@@ -6,8 +6,6 @@ using Lorsafen.Saf.Engine;
 using System.Xml.Serialization;
 using System.Web;
 
-using System.Xml.Serialization;
-
 namespace Lorsafen.Saf.Actions.Wss.Entities
 {
 	/// <summary>
