@@ -6,7 +6,7 @@ using Lorsafen.Saf.Engine;
 namespace Lorsafen.Saf.Actions.Wss.Entities
 {
     /// <summary>
-    /// Entity for CreateUser: the site admin flag; UserInfo.2.cs holds the user's fields.
+    /// Entity for CreateUser: the site admin flag; UserInfo.Details.cs holds the login, e-mail, notes and name.
     /// </summary>
     [Serializable]
     public partial class UserInfo : WSSEntityBase
