@@ -24,7 +24,7 @@ namespace Lorsafen.Saf.Actions.Wss.Wrappers
         /// <summary>
         /// Either entity may stay null. T is the entity type the wrapped Do or Undo receives.
         /// </summary>
-        private T doScriptScript;
+        private T doScript;
         private T undoScript;
         #endregion
 
@@ -40,8 +40,8 @@ namespace Lorsafen.Saf.Actions.Wss.Wrappers
         [SafProperty(Title = "Do Script", Example = "${T}", Summary = "Optional. Defines an entity that will be passed during a Do.")]
         public T DoScript
         {
-            get { return doScriptScript; }
-            set { doScriptScript = value; }
+            get { return doScript; }
+            set { doScript = value; }
         }
         #endregion
     }
