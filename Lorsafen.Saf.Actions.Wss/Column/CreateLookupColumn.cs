@@ -29,7 +29,7 @@ namespace Lorsafen.Saf.Actions.Wss.Column
             // Error and the method-end trace is skipped.
             if (spFieldLookup == null)
             {
-                Trace.TraceWarning("Failed to create the lookup.", new object[] { });
+                Trace.TraceWarning("Failed to create the lookup.");
                 return ProcessStatus.Error;
             }
             // exited gracefully
