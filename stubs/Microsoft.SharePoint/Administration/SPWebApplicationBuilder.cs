@@ -40,7 +40,7 @@ namespace Microsoft.SharePoint.Administration
             get
             {
                 string host = string.IsNullOrEmpty(HostHeader) ? Environment.MachineName : HostHeader;
-                return new UriBuilder(UseSecureSocketsLayer ? "https" : "http", host, Port > 0 ? Port : -1).Uri;
+                return new UriBuilder(UseSecureSocketsLayer ? Uri.UriSchemeHttps : Uri.UriSchemeHttp, host, Port > 0 ? Port : -1).Uri;
             }
         }
 
