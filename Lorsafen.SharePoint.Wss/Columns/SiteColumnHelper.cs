@@ -236,19 +236,19 @@ namespace Lorsafen.SharePoint.Wss.Columns
             // A malformed ID throws FormatException here. SaveSiteColumn then handles it according
             // to stopOnError.
             Guid fieldIdGuid = new Guid(fieldId);
-            SPField fieldy = null;
+            SPField existingField = null;
 
             // Whether to add or update is decided by the Name attribute, not by the ID. A null or
             // empty name is not checked beforehand.
             if (web.Fields.ContainsField(fieldName))
-                fieldy = web.Fields.GetField(fieldName);
+                existingField = web.Fields.GetField(fieldName);
 
 
             XmlNodeReader reader = new XmlNodeReader(fieldNode);
             // A new XmlNodeReader sits before any node. This Read moves it onto the Field element
             // itself; without it LocalName would be empty and nothing would be added or updated.
             reader.Read();
-            if (null == fieldy)
+            if (null == existingField)
             {
                 TraceHelper.TraceVerbose(TraceSwitch, "SiteColumnHelper", "This Field '{0}' (passed in via the XML), is not found - peforming an 'ADD'.", fieldIdGuid.ToString());
                 AddNewSiteColumn(web, reader);
@@ -256,7 +256,7 @@ namespace Lorsafen.SharePoint.Wss.Columns
             else
             {
                 TraceHelper.TraceVerbose(TraceSwitch, "SiteColumnHelper", "This Field '{0}' (passed in via the XML), already exists - peforming an 'UPDATE'.", fieldIdGuid.ToString());
-                UpdateSiteColumn(ref fieldy, reader);
+                UpdateSiteColumn(ref existingField, reader);
             }
 
 
