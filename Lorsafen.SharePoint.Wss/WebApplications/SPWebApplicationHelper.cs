@@ -380,9 +380,9 @@ namespace Lorsafen.SharePoint.Wss.WebApplications
                 // Update(true) is needed to persist property-bag changes on this object.
                 webApp.Update(true);
             }
-            catch (Exception lightBulb)
+            catch (Exception ex)
             {
-                TraceHelper.TraceException(TraceSwitch, STR_ClassName, "SPWebApplicationHelper.SaveProperty", lightBulb);
+                TraceHelper.TraceException(TraceSwitch, STR_ClassName, "SPWebApplicationHelper.SaveProperty", ex);
                 throw;
             }
             finally
@@ -408,9 +408,9 @@ namespace Lorsafen.SharePoint.Wss.WebApplications
                     webApp.Update(true);
                 }
             }
-            catch (Exception lightBulb)
+            catch (Exception ex)
             {
-                TraceHelper.TraceException(TraceSwitch, STR_ClassName, "SPWebApplicationHelper.RemoveProperty", lightBulb);
+                TraceHelper.TraceException(TraceSwitch, STR_ClassName, "SPWebApplicationHelper.RemoveProperty", ex);
                 throw;
             }
             finally
@@ -440,9 +440,9 @@ namespace Lorsafen.SharePoint.Wss.WebApplications
 
                 return default(T);
             }
-            catch (Exception lightBulb)
+            catch (Exception ex)
             {
-                TraceHelper.TraceException(TraceSwitch, STR_ClassName, "SPWebApplicationHelper.GetProperty", lightBulb);
+                TraceHelper.TraceException(TraceSwitch, STR_ClassName, "SPWebApplicationHelper.GetProperty", ex);
                 throw;
             }
             finally
