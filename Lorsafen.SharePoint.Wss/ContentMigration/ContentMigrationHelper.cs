@@ -418,7 +418,6 @@ namespace Lorsafen.SharePoint.Wss.ContentMigration
                                 SPLink link = listItem.ForwardLinks[i];
                                 if (link.IsInternal)
                                 {
-                                    string existing = link.Url;
                                     Trace.TraceVerbose(Logging.UrlReplacing, link.Url, link.ServerRelativeUrl);
                                     // Replaces the absolute URL with its server-relative form.
                                     listItem.ReplaceLink(link.Url, link.ServerRelativeUrl);

@@ -478,8 +478,7 @@ namespace Lorsafen.SharePoint.Wss.Lists
                         // The view is located again by its title through the indexer, not by
                         // position ii. The loop only confirms that a view with a
                         // case-insensitively matching title exists before the delete.
-                        Guid ID = list.Views[listViewName].ID;
-                        list.Views.Delete(ID);
+                        list.Views.Delete(list.Views[listViewName].ID);
                         break;
                     }
                 }

@@ -129,8 +129,7 @@ namespace Lorsafen.SharePoint.Wss.WebApplications
 			// setting the directory on the server
 			if (!string.IsNullOrEmpty(rootDirectory))
 			{
-				DirectoryInfo rootdir = new DirectoryInfo(rootDirectory);
-				builder.RootDirectory = rootdir;
+				builder.RootDirectory = new DirectoryInfo(rootDirectory);
 			}
 			
 			builder.UseNTLMExclusively = useNTLM;
