@@ -29,8 +29,7 @@ namespace Lorsafen.SharePoint.Moss.Search
         /// </summary>
         static string ReplaceVariables(string xml, SPSite site)
         {
-            string updated = xml.Replace("{Site.Url}", site.Url);
-            return updated;
+            return xml.Replace("{Site.Url}", site.Url);
         }
 
         /// <summary>
@@ -144,9 +143,9 @@ namespace Lorsafen.SharePoint.Moss.Search
 
             // Shared scopes are created with no owning site URL; site scopes are owned by this
             // site.
-            string url1 = (newScope.Type == ScopeType.Site ? site.Url : null);
+            string owningSiteUrl = (newScope.Type == ScopeType.Site ? site.Url : null);
             Uri url = null;
-            if (url1 != null) url = new Uri(url1);
+            if (owningSiteUrl != null) url = new Uri(owningSiteUrl);
 
             if (existingScope == null)
                 existingScope = scopes.AllScopes.Create(newScope.Name, newScope.Description, url, true, newScope.ResultsPage, ScopeCompilationType.AlwaysCompile); 
@@ -249,7 +248,7 @@ namespace Lorsafen.SharePoint.Moss.Search
         /// </summary>
         public SearchConfiguration Deserialize(string filename)
         {
-            XmlSerializer searchAreaSerializer = new XmlSerializer(typeof(SearchConfiguration));
+            XmlSerializer serializer = new XmlSerializer(typeof(SearchConfiguration));
 
             string xml = System.IO.File.ReadAllText(filename);
             xml = ReplaceVariables(xml, site);
@@ -263,7 +262,7 @@ namespace Lorsafen.SharePoint.Moss.Search
             SearchConfiguration searchconfig;
             using (XmlReader xmlReader = XmlReader.Create(strReader, readerSettings))
             {
-                searchconfig = (SearchConfiguration)searchAreaSerializer.Deserialize(xmlReader);
+                searchconfig = (SearchConfiguration)serializer.Deserialize(xmlReader);
             }
             strReader.Close();
 

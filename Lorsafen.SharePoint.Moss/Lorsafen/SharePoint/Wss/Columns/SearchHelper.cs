@@ -76,22 +76,22 @@ namespace Lorsafen.SharePoint.Wss.Columns
 		{
 			TraceHelper.TraceMethodStart(TraceSwitch, "SearchHelper", "AddContentSource");
 
-			ContentSource dummyContentSource = null;
+			ContentSource contentSource = null;
 			Content content = new Content(searchContext);
 
 			if (!content.ContentSources.Exists(contentSourceName))
 			{
 				TraceHelper.TraceVerbose(TraceSwitch, "SearchHelper", "Creating a new Content source :{0}", contentSourceName);
-				dummyContentSource = content.ContentSources.Create(contentSourceType, contentSourceName);
+				contentSource = content.ContentSources.Create(contentSourceType, contentSourceName);
 			}
 			else
 			{
 				TraceHelper.TraceWarning(TraceSwitch, "SearchHelper", "The Content source : {0} already exist.", contentSourceName);
-				dummyContentSource = content.ContentSources[contentSourceName];
+				contentSource = content.ContentSources[contentSourceName];
 			}
 
 			TraceHelper.TraceMethodEnd(TraceSwitch, "SearchHelper", "AddContentSource");
-			return dummyContentSource;
+			return contentSource;
 		}
 
 		public static ContentSource UpdateContentSource(ContentSource contentSource, List<string> startAddresses, Schedule incrementalCrawlSchedule, Schedule fullCrawlSchedule)
@@ -158,9 +158,9 @@ namespace Lorsafen.SharePoint.Wss.Columns
 
 			// The SPSite is disposed as soon as the context is obtained, so the returned context
 			// must not depend on that site object staying open.
-			using (SPSite web = new SPSite(sspUrl))
+			using (SPSite site = new SPSite(sspUrl))
 			{
-				ret = SearchContext.GetContext(web);
+				ret = SearchContext.GetContext(site);
 			}
 
 			TraceHelper.TraceMethodEnd(TraceSwitch, "SearchHelper", "GetSearchContext");
