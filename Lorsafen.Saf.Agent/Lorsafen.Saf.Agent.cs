@@ -12,8 +12,8 @@ namespace Lorsafen.Saf.Agent
         {
             // Each call builds its own adapter from the request, so no state is shared between
             // calls.
-            var server = new ServiceAdapter(contextUrl, mode, macroXml);
-            return server.RunMacro();
+            var adapter = new ServiceAdapter(contextUrl, mode, macroXml);
+            return adapter.RunMacro();
         }
 
         public void GetVersionInfo()
