@@ -35,7 +35,7 @@ namespace Lorsafen.Utils
             }
 
             // GetResponse throws a WebException when the server reports a failed transfer.
-            using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
+            using (request.GetResponse())
             {
             }
         }
