@@ -50,7 +50,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
         /// </summary>
         private void ProcessUser(UserInfo entity, ProcessMode mode, SafContext context)
         {
-            TraceHelper.TraceMethodStart(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "ProcessUser");
+            TraceHelper.TraceMethodStart(TraceSwitch, "CreateUser", "ProcessUser");
 
             string currentUser = entity.LoginName;
 
@@ -96,11 +96,11 @@ namespace Lorsafen.Saf.Actions.Wss.Security
             }
             catch (Exception ex)
             {
-                TraceHelper.TraceException(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "ProcessUser", ex);
+                TraceHelper.TraceException(TraceSwitch, "CreateUser", "ProcessUser", ex);
                 throw;
             }
 
-            TraceHelper.TraceMethodEnd(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "ProcessUser");
+            TraceHelper.TraceMethodEnd(TraceSwitch, "CreateUser", "ProcessUser");
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
         /// </summary>
         private void SaveOldUser(SPUser user, UserInfo entity, SafContext context)
         {
-            TraceHelper.TraceMethodStart(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "SaveOldUser");
+            TraceHelper.TraceMethodStart(TraceSwitch, "CreateUser", "SaveOldUser");
 
             UserInfo oldUser = new UserInfo();
 
@@ -122,7 +122,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
             // the same key.
             SaveProperty(TargetWeb, GetUniqueKey(entity), oldUser);
 
-            TraceHelper.TraceMethodEnd(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "SaveOldUser");
+            TraceHelper.TraceMethodEnd(TraceSwitch, "CreateUser", "SaveOldUser");
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
         /// </summary>
         private void UpdateUserDetails(SPUser user, UserInfo entity)
         {
-            TraceHelper.TraceMethodStart(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "UpdateUserDetails");
+            TraceHelper.TraceMethodStart(TraceSwitch, "CreateUser", "UpdateUserDetails");
 
             // Null fields leave the existing values alone. An empty string is not null, so it
             // overwrites the value.
@@ -152,7 +152,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
                 userIsDirty = true;
             }
 
-            TraceHelper.TraceMethodEnd(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "UpdateUserDetails");
+            TraceHelper.TraceMethodEnd(TraceSwitch, "CreateUser", "UpdateUserDetails");
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
         /// </summary>
         private SPUser CreateNewUser(UserInfo entity)
         {
-            TraceHelper.TraceMethodStart(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "CreateNewUser");
+            TraceHelper.TraceMethodStart(TraceSwitch, "CreateUser", "CreateNewUser");
 
             Trace.TraceInfo("UserInfo '{0}' doesn't exist. - adding", entity.LoginName);
 
@@ -177,11 +177,11 @@ namespace Lorsafen.Saf.Actions.Wss.Security
             }
             catch (Exception)
             {
-                TraceHelper.TraceError(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "Unable to create this new user : '{0}'", entity.LoginName);
+                TraceHelper.TraceError(TraceSwitch, "CreateUser", "Unable to create this new user : '{0}'", entity.LoginName);
                 throw;
             }
 
-            TraceHelper.TraceMethodEnd(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "CreateNewUser");
+            TraceHelper.TraceMethodEnd(TraceSwitch, "CreateUser", "CreateNewUser");
             return newUser;
         }
 
@@ -191,7 +191,7 @@ namespace Lorsafen.Saf.Actions.Wss.Security
         /// </summary>
         private void MakeAdmin(UserInfo entity, string currentUser, SPUser user)
         {
-            TraceHelper.TraceMethodStart(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "MakeAdmin");
+            TraceHelper.TraceMethodStart(TraceSwitch, "CreateUser", "MakeAdmin");
 
             // A null MakeAdmin leaves the admin flag untouched. IsValid normally turns null into
             // false, which removes admin rights.
@@ -200,16 +200,16 @@ namespace Lorsafen.Saf.Actions.Wss.Security
 
             if (entity.MakeAdmin.Value)
             {
-                TraceHelper.TraceVerbose(ActionBase<UserInfo>.TraceSwitch, "AddSiteAdmins", "Adding Admin privileges to User '{0}'.", currentUser);
+                TraceHelper.TraceVerbose(TraceSwitch, "AddSiteAdmins", "Adding Admin privileges to User '{0}'.", currentUser);
                 user.IsSiteAdmin = true;
             }
             else
             {
-                TraceHelper.TraceVerbose(ActionBase<UserInfo>.TraceSwitch, "AddSiteAdmins", "Removing Admin privileges from User '{0}'.", currentUser);
+                TraceHelper.TraceVerbose(TraceSwitch, "AddSiteAdmins", "Removing Admin privileges from User '{0}'.", currentUser);
                 user.IsSiteAdmin = false;
             }
             userIsDirty = true;
-            TraceHelper.TraceMethodEnd(ActionBase<UserInfo>.TraceSwitch, "CreateUser", "MakeAdmin");
+            TraceHelper.TraceMethodEnd(TraceSwitch, "CreateUser", "MakeAdmin");
         }
 
 
