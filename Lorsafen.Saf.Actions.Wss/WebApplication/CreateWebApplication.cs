@@ -113,27 +113,13 @@ namespace Lorsafen.Saf.Actions.Wss.WebApplication
 			}
 
 			// Option 3 : Create
-			var port = entity.Port.Value;
-			var appPoolId = entity.AppPoolId;
-			var appPoolUserName = entity.AppPoolUserName;
-			var appPoolPassword = entity.AppPoolPassword;
-			var createNewDatabase = entity.CreateNewDatabase.Value;
-			var databaseName = entity.DatabaseName;
-			var databaseServer = entity.DatabaseServer;
-			var useNtlm = entity.UseNTLM.Value;
-			var allowAnonymous = entity.AllowAnonymous.Value;
-			var hostHeader = entity.HostHeader;
-			var useSsl = entity.UseSSL.Value;
-			var rootDirectory = entity.RootDirectory;
-			var webAppName = entity.WebAppName;
-
 			// Creation goes by port, host header and name; entity.Url is not passed, so the check
 			// below only succeeds if these settings produce that same Url.
-			SPWebApplicationHelper.CreateWebApplication(port,
-			appPoolId, appPoolUserName, appPoolPassword,
-			createNewDatabase, databaseName, databaseServer,
-			useNtlm, allowAnonymous, hostHeader, useSsl,
-			rootDirectory, webAppName);
+			SPWebApplicationHelper.CreateWebApplication(entity.Port.Value,
+			entity.AppPoolId, entity.AppPoolUserName, entity.AppPoolPassword,
+			entity.CreateNewDatabase.Value, entity.DatabaseName, entity.DatabaseServer,
+			entity.UseNTLM.Value, entity.AllowAnonymous.Value, entity.HostHeader, entity.UseSSL.Value,
+			entity.RootDirectory, entity.WebAppName);
 
 			// We'll verify the operation has succeeded ... but we won't add extended support for the moment ..
 
